@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Editor asset holding the list of element combinations.
+/// </summary>
+[CreateAssetMenu (fileName = "Data", menuName = "BlockGame/Element Combo Data", order = 1)]
+public class BlockGame_ElementComboData : ScriptableObject {
+	public Element_Combinations[] elementCombinations;
+}
