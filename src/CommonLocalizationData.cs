@@ -19,6 +19,10 @@ public class CommonLocalizationData : LocalizationData
         if (textData.Length < 10)
         {
             textData = new LocalizationTextData[10];
+            for (int i = 0; i < textData.Length; i++)
+            {
+                textData[i] = new LocalizationTextData("", "");
+            }
         }
 
         textData[0].key = "options cancel icon";
@@ -35,6 +39,10 @@ public class CommonLocalizationData : LocalizationData
         if (buttonData.Length < 4)
         {
             buttonData = new LocalizationButtonData[4];
+            for (int i = 0; i < buttonData.Length; i++)
+            {
+                buttonData[i] = new LocalizationButtonData("");
+            }
         }
 
         buttonData[0].key = "options common button";
@@ -46,6 +54,10 @@ public class CommonLocalizationData : LocalizationData
         if (imageData == null || imageData.Length < 2)
         {
             imageData = new LocalizationImageData[2];
+            for (int i = 0; i < imageData.Length; i++)
+            {
+                imageData[i] = new LocalizationImageData("");
+            }
         }
 
         imageData[0].key = "options panel";

@@ -187,7 +187,7 @@ public class ExponentNumber
     /// Below 1000 it prints with decimalPoints decimals, up to exponentPrintLimit it prints a whole
     /// number, and above that it prints mantissa e exponent.
     /// </summary>
-    public string GetString(string moneySign, int decimalPoints)
+    public string GetString(string moneySign, int decimalPoints = 2)
     {
         float value = 0;
         if (exponent < 3)

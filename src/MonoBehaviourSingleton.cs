@@ -34,7 +34,7 @@ public abstract class MonoBehaviourSingleton<T> : MonoBehaviour where T : Compon
             instance = this as T;
             DontDestroyOnLoad(gameObject);
         }
-        else
+        else if (instance != this)
         {
             Destroy(gameObject);
         }

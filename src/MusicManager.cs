@@ -46,7 +46,7 @@ public class MusicManager : MonoBehaviourSingleton<MusicManager>
     /// <summary>
     /// Switching snapshots fades to the given source's mixer state over transitionTime seconds.
     /// </summary>
-    public void PlayMusic(int audioMixerIndex, int newClipIndex)
+    public void PlayMusic(int audioMixerIndex, int newClipIndex = 0)
     {
         prevInGameMusicIndex = musicIndex;
 

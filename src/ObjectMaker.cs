@@ -8,6 +8,15 @@ public class ObjectMakerColorGroup //this is a class and not a scriptable becaus
     public Color[] colors;
 }
 
+/// <summary>
+/// One part's slider values, in SliderType order.
+/// </summary>
+[System.Serializable]
+public struct ObjectSliderValues
+{
+    public List<float> sliderValues;
+}
+
 [CreateAssetMenu(fileName = "Data", menuName = "ObjectMaker/ColorGroups", order = 1)]
 public class ObjectMakerColorGroups : ScriptableObject
 {

@@ -33,7 +33,7 @@ public class RandomManager
 
     public void SetSeed(int newSeed)
     {
-        seed = (int)Mathf.Clamp((float)newSeed, 0f, (float)numbers.Length);
+        seed = (int)Mathf.Clamp((float)newSeed, 0f, (float)numbers.Length - 1);
     }
 
     public int GetSeed()
@@ -43,7 +43,7 @@ public class RandomManager
 
     public float Random()
     {
-        seed = (int)Mathf.Clamp((float)seed, 0f, (float)numbers.Length);
+        seed = (int)Mathf.Clamp((float)seed, 0f, (float)numbers.Length - 1);
         float randomNumber = numbers[seed];
         IncrementSeed();
         return randomNumber;

@@ -1,0 +1,435 @@
+// Stand-in for Unity's rendering side, with no renderer: Camera (screen <-> world conversions,
+// orthographic and perspective), renderers, materials, textures with real pixels, sprites,
+// Animator (records the state it was told to play), ParticleSystem, LineRenderer, TrailRenderer,
+// GUI. Camera.Render draws nothing.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+
+	public sealed class Camera : Behaviour
+	{
+		public bool orthographic;
+		public float orthographicSize = 5f;
+		public float fieldOfView = 60f;
+		public float nearClipPlane = 0.3f;
+		public float farClipPlane = 1000f;
+		public Color backgroundColor = Color.black;
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public RenderTexture targetTexture;
+		public int cullingMask = -1;
+		public float depth;
+		public Rect rect = new Rect(0, 0, 1, 1);
+
+		public static Camera main { get { GameObject go = GameObject.FindGameObjectWithTag("MainCamera"); return go != null ? go.GetComponent<Camera>() : null; } }
+		public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
+		public float aspect { get { return (float)pixelWidth / pixelHeight; } set { } }
+		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
+		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
+		float HalfHeight(float depth) { return orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad); }
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 v = WorldToViewportPoint(position);
+			return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+		}
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 local = Quaternion.Inverse(transform.rotation) * (position - transform.position);
+			float hh = HalfHeight(local.z);
+			if (hh == 0) hh = 1e-6f;
+			return new Vector3(local.x / (hh * aspect) * 0.5f + 0.5f, local.y / hh * 0.5f + 0.5f, local.z);
+		}
+		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
+		public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z); }
+		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
+		public Vector3 ViewportToWorldPoint(Vector3 v)
+		{
+			float hh = HalfHeight(v.z);
+			Vector3 local = new Vector3((v.x - 0.5f) * 2f * hh * aspect, (v.y - 0.5f) * 2f * hh, v.z);
+			return transform.position + transform.rotation * local;
+		}
+		public Ray ScreenPointToRay(Vector3 position) { return ViewportPointToRay(ScreenToViewportPoint(position)); }
+		public Ray ViewportPointToRay(Vector3 v)
+		{
+			if (orthographic) return new Ray(ViewportToWorldPoint(new Vector3(v.x, v.y, nearClipPlane)), transform.forward);
+			Vector3 far = ViewportToWorldPoint(new Vector3(v.x, v.y, 1f));
+			return new Ray(transform.position, far - transform.position);
+		}
+		/// <summary>Draws nothing.</summary>
+		public void Render() { }
+	}
+
+	public class Renderer : Component
+	{
+		[NonSerialized] Material instanceMaterial;
+		public Material sharedMaterial;
+		public Material[] sharedMaterials = new Material[0];
+		public bool enabled = true;
+		public int sortingOrder;
+		public string sortingLayerName = "Default";
+		public int sortingLayerID;
+		public bool receiveShadows, shadowCastingModeOn;
+		[NonSerialized] MaterialPropertyBlock block;
+		/// <summary>As in Unity, reading material makes this renderer's own copy of the shared one.</summary>
+		public Material material
+		{
+			get
+			{
+				if (instanceMaterial == null || instanceMaterial != sharedMaterial)
+				{
+					instanceMaterial = sharedMaterial != null ? new Material(sharedMaterial) : new Material((Shader)null);
+					sharedMaterial = instanceMaterial;
+				}
+				return instanceMaterial;
+			}
+			set { sharedMaterial = value; instanceMaterial = value; }
+		}
+		public Material[] materials { get { return sharedMaterials.Length == 0 ? new[] { material } : sharedMaterials; } set { sharedMaterials = value; } }
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public virtual Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
+		public void SetPropertyBlock(MaterialPropertyBlock properties) { block = properties?.Copy(); }
+		public void GetPropertyBlock(MaterialPropertyBlock dest) { dest.CopyFrom(block); }
+	}
+
+	public class MeshRenderer : Renderer { }
+	public class SkinnedMeshRenderer : Renderer { }
+	public sealed class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh; }
+	public sealed class Mesh : Object
+	{
+		public Vector3[] vertices = new Vector3[0];
+		public int[] triangles = new int[0];
+		public Vector2[] uv = new Vector2[0];
+		public Color[] colors = new Color[0];
+		public Bounds bounds;
+		public void RecalculateNormals() { }
+		public void RecalculateBounds() { }
+		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
+	}
+
+	public enum SpriteDrawMode { Simple, Sliced, Tiled }
+	public sealed class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+		public bool flipX, flipY;
+		public SpriteDrawMode drawMode;
+		Vector2 sizeValue = Vector2.one;
+		public Vector2 size { get { return drawMode == SpriteDrawMode.Simple && sprite != null ? (Vector2)sprite.bounds.size : sizeValue; } set { sizeValue = value; } }
+		/// <summary>The sprite's (or the set size's) box, scaled and placed by the transform.</summary>
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 s = Vector3.Scale(new Vector3(size.x, size.y, 0), transform.lossyScale);
+				Vector3 c = sprite != null ? (Vector3)sprite.bounds.center : Vector3.zero;
+				return new Bounds(transform.TransformPoint(c), new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), 0));
+			}
+		}
+	}
+
+	public sealed class Shader : Object
+	{
+		public static Shader Find(string name) { return new Shader { name = name }; }
+		public static int PropertyToID(string name) { return name.GetHashCode(); }
+	}
+
+	/// <summary>A material keeps the values it was given, by property name.</summary>
+	public class Material : Object
+	{
+		internal Dictionary<string, object> values = new Dictionary<string, object>();
+		public Shader shader;
+		public Material(Shader shader) { this.shader = shader; }
+		public Material(Material source) { shader = source?.shader; if (source != null) { values = new Dictionary<string, object>(source.values); name = source.name; } }
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Vector2 mainTextureOffset { get { return GetVector("_MainTex_ST_Offset"); } set { SetVector("_MainTex_ST_Offset", value); } }
+		public Vector2 mainTextureScale { get { return values.ContainsKey("_MainTex_ST_Scale") ? (Vector2)GetVector("_MainTex_ST_Scale") : Vector2.one; } set { SetVector("_MainTex_ST_Scale", value); } }
+		public int renderQueue { get; set; }
+		T Get<T>(string name) { return values.TryGetValue(name, out object v) && v is T t ? t : default; }
+		public void SetColor(string name, Color value) { values[name] = value; }
+		public Color GetColor(string name) { return values.TryGetValue(name, out object v) && v is Color c ? c : Color.white; }
+		public void SetFloat(string name, float value) { values[name] = value; }
+		public float GetFloat(string name) { return Get<float>(name); }
+		public void SetInt(string name, int value) { values[name] = (float)value; }
+		public int GetInt(string name) { return (int)Get<float>(name); }
+		public void SetVector(string name, Vector4 value) { values[name] = value; }
+		public Vector4 GetVector(string name) { return Get<Vector4>(name); }
+		public void SetTexture(string name, Texture value) { values[name] = value; }
+		public Texture GetTexture(string name) { return Get<Texture>(name); }
+		public void SetFloatArray(string name, float[] value) { values[name] = value.ToArray(); }
+		public void SetFloatArray(string name, List<float> value) { values[name] = value.ToArray(); }
+		public float[] GetFloatArray(string name) { return Get<float[]>(name); }
+		public void SetColorArray(string name, Color[] value) { values[name] = value.ToArray(); }
+		public void SetVectorArray(string name, Vector4[] value) { values[name] = value.ToArray(); }
+		public void SetTextureOffset(string name, Vector2 value) { values[name + "_ST_Offset"] = (Vector4)value; }
+		public void SetTextureScale(string name, Vector2 value) { values[name + "_ST_Scale"] = (Vector4)value; }
+		public bool HasProperty(string name) { return values.ContainsKey(name); }
+		public void EnableKeyword(string keyword) { values["keyword:" + keyword] = 1f; }
+		public void DisableKeyword(string keyword) { values.Remove("keyword:" + keyword); }
+		public void CopyPropertiesFromMaterial(Material m) { values = new Dictionary<string, object>(m.values); }
+	}
+
+	public sealed class MaterialPropertyBlock
+	{
+		internal Dictionary<string, object> values = new Dictionary<string, object>();
+		internal MaterialPropertyBlock Copy() { return new MaterialPropertyBlock { values = new Dictionary<string, object>(values) }; }
+		internal void CopyFrom(MaterialPropertyBlock other) { values = other == null ? new Dictionary<string, object>() : new Dictionary<string, object>(other.values); }
+		public bool isEmpty { get { return values.Count == 0; } }
+		public void Clear() { values.Clear(); }
+		public void SetColor(string name, Color value) { values[name] = value; }
+		public Color GetColor(string name) { return values.TryGetValue(name, out object v) && v is Color c ? c : default; }
+		public void SetFloat(string name, float value) { values[name] = value; }
+		public float GetFloat(string name) { return values.TryGetValue(name, out object v) && v is float f ? f : 0f; }
+		public void SetVector(string name, Vector4 value) { values[name] = value; }
+		public Vector4 GetVector(string name) { return values.TryGetValue(name, out object v) && v is Vector4 f ? f : default; }
+		public void SetTexture(string name, Texture value) { values[name] = value; }
+		public void SetFloatArray(string name, float[] value) { values[name] = value.ToArray(); }
+	}
+
+	public enum FilterMode { Point, Bilinear, Trilinear }
+	public enum TextureWrapMode { Repeat, Clamp, Mirror }
+	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+
+	public class Texture : Object
+	{
+		public virtual int width { get; set; }
+		public virtual int height { get; set; }
+		public FilterMode filterMode { get; set; }
+		public TextureWrapMode wrapMode { get; set; }
+		public int anisoLevel { get; set; }
+	}
+
+	/// <summary>Keeps real pixels: one byte a pixel (Alpha8) or four (RGBA32, the default).</summary>
+	public sealed class Texture2D : Texture
+	{
+		internal byte[] data;
+		public TextureFormat format { get; private set; }
+		int Bpp { get { return format == TextureFormat.Alpha8 ? 1 : format == TextureFormat.RGB24 ? 3 : 4; } }
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
+		public Texture2D(int width, int height, TextureFormat format, bool mipChain)
+		{
+			base.width = width; base.height = height; this.format = format;
+			data = new byte[width * height * Bpp];
+		}
+		public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
+		public Color GetPixel(int x, int y)
+		{
+			x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1);
+			int i = (y * width + x) * Bpp;
+			if (format == TextureFormat.Alpha8) return new Color(0, 0, 0, data[i] / 255f);
+			return new Color32(data[i], data[i + 1], data[i + 2], Bpp == 4 ? data[i + 3] : (byte)255);
+		}
+		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * width), (int)(v * height)); }
+		public void SetPixel(int x, int y, Color c)
+		{
+			if (x < 0 || y < 0 || x >= width || y >= height) return;
+			int i = (y * width + x) * Bpp;
+			Color32 c32 = c;
+			if (format == TextureFormat.Alpha8) { data[i] = c32.a; return; }
+			data[i] = c32.r; data[i + 1] = c32.g; data[i + 2] = c32.b;
+			if (Bpp == 4) data[i + 3] = c32.a;
+		}
+		public Color[] GetPixels() { Color[] r = new Color[width * height]; for (int y = 0; y < height; y++) for (int x = 0; x < width; x++) r[y * width + x] = GetPixel(x, y); return r; }
+		public Color32[] GetPixels32() { return GetPixels().Select(c => (Color32)c).ToArray(); }
+		public void SetPixels(Color[] colors) { for (int i = 0; i < colors.Length && i < width * height; i++) SetPixel(i % width, i / width, colors[i]); }
+		public void SetPixels(int x, int y, int w, int h, Color[] colors) { for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, colors[j * w + i]); }
+		public void SetPixels32(Color32[] colors) { SetPixels(colors.Select(c => (Color)c).ToArray()); }
+		public byte[] GetRawTextureData() { return data; }
+		public void LoadRawTextureData(byte[] bytes) { Array.Copy(bytes, data, Math.Min(bytes.Length, data.Length)); }
+		public void Apply() { }
+		public void Apply(bool updateMipmaps) { }
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
+		public bool Resize(int w, int h) { width = w; height = h; data = new byte[w * h * Bpp]; return true; }
+		/// <summary>Reads from the active RenderTexture (blank here: nothing is rendered).</summary>
+		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, false); }
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+		{
+			RenderTexture rt = RenderTexture.active;
+			for (int y = 0; y < (int)source.height; y++)
+				for (int x = 0; x < (int)source.width; x++)
+					SetPixel(destX + x, destY + y, rt != null ? rt.Pixel((int)source.x + x, (int)source.y + y) : Color.clear);
+		}
+	}
+
+	public sealed class RenderTexture : Texture
+	{
+		public static RenderTexture active { get; set; }
+		Color fill = Color.clear;
+		public RenderTexture(int width, int height, int depth) { base.width = width; base.height = height; }
+		internal Color Pixel(int x, int y) { return fill; }
+		public bool Create() { return true; }
+		public void Release() { }
+		public static RenderTexture GetTemporary(int width, int height, int depth = 0) { return new RenderTexture(width, height, depth); }
+		public static void ReleaseTemporary(RenderTexture temp) { }
+	}
+
+	public sealed class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+		public Rect textureRect { get { return rect; } }
+		public Vector2 pivot { get; private set; }
+		public float pixelsPerUnit { get; private set; } = 100f;
+		public Bounds bounds { get { Vector2 s = rect.size / pixelsPerUnit; return new Bounds(new Vector3(s.x * 0.5f - pivot.x / pixelsPerUnit, s.y * 0.5f - pivot.y / pixelsPerUnit, 0), new Vector3(s.x, s.y, 0)); } }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+		{
+			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit, name = texture != null ? texture.name : "" };
+		}
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType) { return Create(texture, rect, pivot, pixelsPerUnit); }
+	}
+	public enum SpriteMeshType { FullRect, Tight }
+
+	public sealed class Font : Object { public Font() { } public Font(string name) { this.name = name; } }
+
+	public class RuntimeAnimatorController : Object { }
+	public class AnimationClip : Object { public float length = 1f; }
+
+	/// <summary>Records what it was told (states played, parameters set); there are no clips.</summary>
+	public class Animator : Behaviour
+	{
+		public RuntimeAnimatorController runtimeAnimatorController;
+		public float speed = 1f;
+		public bool applyRootMotion;
+		[NonSerialized] public List<string> played = new List<string>();
+		[NonSerialized] Dictionary<string, object> parameters = new Dictionary<string, object>();
+		public string currentState { get { return played.Count == 0 ? null : played[played.Count - 1]; } }
+		public void Play(string stateName) { Play(stateName, -1, 0f); }
+		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+		public void Play(string stateName, int layer, float normalizedTime) { played.Add(stateName); }
+		public void Play(int stateNameHash) { played.Add(stateNameHash.ToString()); }
+		public void CrossFade(string stateName, float transitionDuration) { played.Add(stateName); }
+		public void SetTrigger(string name) { parameters[name] = true; played.Add(name); }
+		public void ResetTrigger(string name) { parameters.Remove(name); }
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
+		public void SetFloat(string name, float value) { parameters[name] = value; }
+		public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
+		public void SetInteger(string name, int value) { parameters[name] = value; }
+		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
+		public void StopPlayback() { }
+		public void StartPlayback() { }
+		public void Rebind() { }
+		public void Update(float deltaTime) { }
+		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(currentState); }
+		public static int StringToHash(string name) { return name.GetHashCode(); }
+	}
+
+	public struct AnimatorStateInfo
+	{
+		string state;
+		internal AnimatorStateInfo(string state) { this.state = state; }
+		public bool IsName(string name) { return state == name; }
+		public float normalizedTime { get { return 1f; } }
+		public float length { get { return 1f; } }
+	}
+
+	public sealed class Animation : Behaviour
+	{
+		public AnimationClip clip;
+		public bool playAutomatically = true;
+		[NonSerialized] public List<string> played = new List<string>();
+		public bool isPlaying { get { return false; } }
+		public bool Play() { played.Add(clip != null ? clip.name : ""); return true; }
+		public bool Play(string animation) { played.Add(animation); return true; }
+		public void Stop() { }
+	}
+
+	public class LineRenderer : Renderer
+	{
+		public Vector3[] points = new Vector3[2];
+		public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
+		public Color startColor = Color.white, endColor = Color.white;
+		public bool useWorldSpace = true;
+		public int positionCount { get { return points.Length; } set { Vector3[] p = points; Array.Resize(ref p, value); points = p; } }
+		public int numPositions { get { return positionCount; } set { positionCount = value; } }
+		public void SetPosition(int index, Vector3 position) { points[index] = position; }
+		public Vector3 GetPosition(int index) { return points[index]; }
+		public void SetPositions(Vector3[] positions) { points = positions.ToArray(); }
+		public void SetVertexCount(int count) { positionCount = count; }
+		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
+	}
+
+	public sealed class TrailRenderer : Renderer
+	{
+		public float time = 5f, startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
+		public Color startColor = Color.white, endColor = Color.white;
+		public bool emitting = true;
+		public void Clear() { }
+	}
+
+	public sealed class Light : Behaviour { public Color color = Color.white; public float intensity = 1f; }
+
+	[Serializable]
+	public struct GradientColorKey { public Color color; public float time; public GradientColorKey(Color col, float time) { color = col; this.time = time; } }
+	[Serializable]
+	public struct GradientAlphaKey { public float alpha; public float time; public GradientAlphaKey(float alpha, float time) { this.alpha = alpha; this.time = time; } }
+
+	[Serializable]
+	public class Gradient
+	{
+		public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
+		public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
+		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
+		public Color Evaluate(float time)
+		{
+			Color c = Key(colorKeys.Select(k => (k.time, (Vector4)k.color)).ToArray(), time);
+			float a = Key(alphaKeys.Select(k => (k.time, new Vector4(k.alpha, 0, 0, 0))).ToArray(), time).x;
+			return new Color(c.r, c.g, c.b, a);
+		}
+		static Vector4 Key((float time, Vector4 v)[] keys, float t)
+		{
+			if (keys.Length == 0) return Vector4.one;
+			keys = keys.OrderBy(k => k.time).ToArray();
+			if (t <= keys[0].time) return keys[0].v;
+			for (int i = 1; i < keys.Length; i++)
+				if (t <= keys[i].time)
+				{
+					float f = Mathf.InverseLerp(keys[i - 1].time, keys[i].time, t);
+					return keys[i - 1].v + (keys[i].v - keys[i - 1].v) * f;
+				}
+			return keys[keys.Length - 1].v;
+		}
+	}
+
+	[Serializable]
+	public struct Keyframe { public float time, value, inTangent, outTangent; public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; } }
+
+	[Serializable]
+	public class AnimationCurve
+	{
+		public Keyframe[] keys = new Keyframe[0];
+		public AnimationCurve() { }
+		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
+		public int length { get { return keys.Length; } }
+		public static AnimationCurve Linear(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
+		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
+		public float Evaluate(float time)
+		{
+			if (keys.Length == 0) return 0;
+			Keyframe[] k = keys.OrderBy(x => x.time).ToArray();
+			if (time <= k[0].time) return k[0].value;
+			for (int i = 1; i < k.Length; i++)
+				if (time <= k[i].time) return Mathf.Lerp(k[i - 1].value, k[i].value, Mathf.InverseLerp(k[i - 1].time, k[i].time, time));
+			return k[k.Length - 1].value;
+		}
+	}
+
+	public sealed class GUIStyleState { public Color textColor; }
+	public sealed class GUIStyle
+	{
+		public TextAnchor alignment;
+		public int fontSize;
+		public GUIStyleState normal = new GUIStyleState();
+	}
+	public static class GUI
+	{
+		public static void Label(Rect position, string text) { }
+		public static void Label(Rect position, string text, GUIStyle style) { }
+	}
+}
