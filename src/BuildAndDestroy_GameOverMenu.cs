@@ -17,7 +17,7 @@ public class BuildAndDestroy_GameOverMenu : MonoBehaviour
 	
 	public void ShowRewardButton(bool showButton)
 	{
-		rewardButton.gameObject.SetActive(rewardButton);
+		rewardButton.gameObject.SetActive(showButton);
 
 		// Plays the "triple" state every time the button is shown.
 		rewardButttonAnimator.Play("triple");

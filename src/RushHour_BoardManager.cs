@@ -86,6 +86,8 @@ public class RushHour_BoardManager : MonoBehaviour
         // this object.
         Common_OptionsMenu.backToMainMenuDelegate   = GoToMainMenu;
         Common_OptionsMenu.toggleMuteDelegate       = MonoBehaviourSingleton<RushHour_GameManager>.Instance.ToggleMute;
+        Common_OptionsMenu.muteSFXDelegate          = MonoBehaviourSingleton<RushHour_GameManager>.Instance.MuteSFX;
+        Common_OptionsMenu.muteMusicDelegate        = MonoBehaviourSingleton<RushHour_GameManager>.Instance.MuteMusic;
 
         UpdateInGameUI();
 

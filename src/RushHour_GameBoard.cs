@@ -235,9 +235,25 @@ public class RushHour_GameBoard
 
             randomPiece             = levelRandomGenerator.RandomInt(gameData.gamePieces.Length);
         }
-        while(!TryMovingPiece(randomPiece));
+        while(!IsOnBoard(randomPiece) || !TryMovingPiece(randomPiece));
 
         return TryRandomMove();
+    }
+
+    /// <summary>
+    /// A piece left off the board holds no cell of the grid.
+    /// </summary>
+    public bool IsOnBoard(int pieceIndex)
+    {
+        foreach(int cell in gameBoard)
+        {
+            if(cell == pieceIndex + 1)
+            {
+                return true;
+            }
+        }
+
+        return false;
     }
 
     public bool CheckBoardComplete()

@@ -16,7 +16,6 @@ public class RushHour_GameManager : Common_GameManager<RushHour_GameManager>
 
     public RushHour_BoardManager boardManager;
 
-    public GameObject[]         prefabs;
 
     public RushHour_SaveData    saveData;
     /// <summary>

@@ -14,18 +14,29 @@ namespace UnityEngine.Events
 	[Serializable]
 	public abstract class UnityEventBase
 	{
-		internal List<Delegate> persistent = new List<Delegate>();
+		/// <summary>The scene's listeners, each with the argument the scene gives it (or none).</summary>
+		internal List<(Delegate call, object[] args)> persistent = new List<(Delegate, object[])>();
 		[NonSerialized] internal List<Delegate> runtime = new List<Delegate>();
 
-		internal IEnumerable<Delegate> Calls() { return persistent.Concat(runtime).ToList(); }
+		internal void InvokeAll(object[] args)
+		{
+			foreach ((Delegate call, object[] given) in persistent.ToList()) Call(call, given ?? args);
+			foreach (Delegate call in runtime.ToList()) Call(call, args);
+		}
+
+		static void Call(Delegate call, object[] args)
+		{
+			try { call.DynamicInvoke(args); }
+			catch (System.Reflection.TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
+		}
 		public void RemoveAllListeners() { runtime.Clear(); }
 		public int GetPersistentEventCount() { return persistent.Count; }
 
 		internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
 		{
 			UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType());
-			foreach (Delegate d in persistent)
-				copy.persistent.Add(d.Target is Object o && map.TryGetValue(o, out Object mapped) ? Delegate.CreateDelegate(d.GetType(), mapped, d.Method) : d);
+			foreach ((Delegate d, object[] args) in persistent)
+				copy.persistent.Add((d.Target is Object o && map.TryGetValue(o, out Object mapped) ? Delegate.CreateDelegate(d.GetType(), mapped, d.Method) : d, args));
 			return copy;
 		}
 	}
@@ -35,7 +46,7 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction call) { runtime.Add(call); }
 		public void RemoveListener(UnityAction call) { runtime.Remove(call); }
-		public void Invoke() { foreach (Delegate d in Calls()) ((UnityAction)d)(); }
+		public void Invoke() { InvokeAll(new object[0]); }
 	}
 
 	[Serializable]
@@ -43,7 +54,7 @@ namespace UnityEngine.Events
 	{
 		public void AddListener(UnityAction<T0> call) { runtime.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { runtime.Remove(call); }
-		public void Invoke(T0 arg0) { foreach (Delegate d in Calls()) ((UnityAction<T0>)d)(arg0); }
+		public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
 	}
 }
 
@@ -54,7 +65,10 @@ namespace UnityEditor.Events
 	/// <summary>What the editor uses to store a scene's listeners; scene builders use it for buttons wired in a scene or prefab.</summary>
 	public static class UnityEventTools
 	{
-		public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) { unityEvent.persistent.Add(call); }
-		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) { unityEvent.persistent.Add(call); }
+		public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) { unityEvent.persistent.Add((call, null)); }
+		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) { unityEvent.persistent.Add((call, null)); }
+		public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) { unityEvent.persistent.Add((call, new object[] { argument })); }
+		public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) { unityEvent.persistent.Add((call, new object[] { argument })); }
+		public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument) { unityEvent.persistent.Add((call, new object[] { argument })); }
 	}
 }

@@ -38,8 +38,10 @@ namespace UnityEngine
 		public static void FromJsonOverwrite(string json, object objectToOverwrite)
 		{
 			if (string.IsNullOrEmpty(json)) return;
-			using (JsonDocument doc = JsonDocument.Parse(json))
-				ReadInto(doc.RootElement, objectToOverwrite);
+			JsonDocument doc;
+			try { doc = JsonDocument.Parse(json); }
+			catch (JsonException e) { throw new ArgumentException("JSON parse error: " + e.Message); }
+			using (doc) ReadInto(doc.RootElement, objectToOverwrite);
 		}
 
 		static IEnumerable<FieldInfo> SerializedFields(Type t)

@@ -153,7 +153,12 @@ namespace UnityEngine.UI
 		[Serializable] public class ButtonClickedEvent : UnityEvent { }
 		public ButtonClickedEvent onClick = new ButtonClickedEvent();
 		/// <summary>A click as the EventSystem delivers it: only an active, interactable button reacts.</summary>
-		public virtual void OnPointerClick(PointerEventData eventData) { if (isActiveAndEnabled && interactable) onClick.Invoke(); }
+		public virtual void OnPointerClick(PointerEventData eventData)
+		{
+			if (!isActiveAndEnabled || !interactable) return;
+			try { onClick.Invoke(); }
+			catch (Exception e) { Debug.LogException(e); }
+		}
 	}
 
 	public class Toggle : Selectable
