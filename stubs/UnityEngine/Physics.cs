@@ -7,10 +7,4 @@ namespace UnityEngine
 		public static Vector3 gravity { get; set; } = new Vector3(0, -9.81f, 0);
 		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); }
 	}
-
-	public static class Physics2D
-	{
-		public static Vector2 gravity { get; set; } = new Vector2(0, -9.81f);
-		internal static void Reset() { gravity = new Vector2(0, -9.81f); }
-	}
 }
