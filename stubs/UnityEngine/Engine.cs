@@ -202,7 +202,7 @@ namespace UnityEngine
 					if (go.destroyed || (!includeInactive && !go.activeInHierarchy)) continue;
 					if (type.IsInstanceOfType(go)) yield return go;
 					foreach (Component c in go.components.ToList())
-						if (!c.destroyed && type.IsInstanceOfType(c) && (includeInactive || !(c is Behaviour b) || b.enabledFlag)) yield return c;
+						if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
 				}
 			}
 			foreach (Object o in assets.ToList()) if (!o.destroyed && type.IsInstanceOfType(o)) yield return o;
