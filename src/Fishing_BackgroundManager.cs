@@ -45,8 +45,8 @@ public class Fishing_BackgroundManager : MonoBehaviour
 			backgroundTiles[i].transform.localScale = Vector3.one;
 			backgroundTiles[i].SetBoardManager(boardManager);
 			backgroundTiles[i].gameObject.SetActive(!boardManager.gameData.hideAtStart);
-			backgroundTiles[i].RandomizeTextures(false, false);
 			backgroundTiles[i].SetRockSprites(boardManager.gameData.rocks);
+			backgroundTiles[i].RandomizeTextures(false, false);
 		}
 		// Wrap limit is half the ring height: 4 tiles of 622 give 1244, so tiles live in the band
 		// [-1244, 1244].

@@ -230,7 +230,7 @@ public class Fishing_BoardManager : MonoBehaviour
          */
         gameMaxDepth = gameData.depthStartPerFishSection * gameData.totalFishSections; // MODIFY THIS FORMULA IF USER CAN MODULATE DEPTH
         gameData.depthStartPerFishSection = gameMaxDepth / gameData.totalFishSections;
-        gameData.maxLevel[(int)GameplayButton.DEPTH] = (int)Mathf.Floor(gameMaxDepth / gameData.depthPerLevel);
+        gameData.maxLevel[(int)GameplayButton.DEPTH] = Mathf.Max(0, Mathf.CeilToInt((gameMaxDepth - gameData.startingDepth) / gameData.depthPerLevel));
         /*
          * Disable some game objects
          */

@@ -7,18 +7,19 @@ public class Fishing_ClaimMoneyManager : MonoBehaviour {
   public GameObject tripleEaringsAnimation;
   public Fishing_BoardManager boardManager;
   public Text congratulationsText;
+  private bool triple;
 
   /// <summary>
-  /// Both animators are started while their objects are active, then only the double animation is
-  /// left visible by default.
+  /// Both animators are started while their objects are active, then only the animation the last
+  /// ShowClaimMoneyManager chose is left visible, the double one by default.
   /// </summary>
   private void Start() {
     doubleEaringsAnimation.SetActive(true);
     tripleEaringsAnimation.SetActive(true);
     doubleEaringsAnimation.GetComponent<Animator>().Play("double");
     tripleEaringsAnimation.GetComponent<Animator>().Play("triple");
-    tripleEaringsAnimation.SetActive(false);
-    doubleEaringsAnimation.SetActive(true);
+    tripleEaringsAnimation.SetActive(triple);
+    doubleEaringsAnimation.SetActive(!triple);
   }
 
   /// <summary>
@@ -26,6 +27,7 @@ public class Fishing_ClaimMoneyManager : MonoBehaviour {
   /// double.
   /// </summary>
   public void ShowClaimMoneyManager(string moneyEarned, bool triple) {
+    this.triple = triple;
     doubleEaringsAnimation.SetActive(!triple);
     tripleEaringsAnimation.SetActive(triple);
 
@@ -39,7 +41,7 @@ public class Fishing_ClaimMoneyManager : MonoBehaviour {
   /// Button child.
   /// </summary>
   public void RewardedVideoAvailable(bool available) {
-	  doubleEaringsAnimation.GetComponentInChildren<Button>().interactable = available;
-	  tripleEaringsAnimation.GetComponentInChildren<Button>().interactable = available;
+	  doubleEaringsAnimation.GetComponentInChildren<Button>(true).interactable = available;
+	  tripleEaringsAnimation.GetComponentInChildren<Button>(true).interactable = available;
   }
 }
