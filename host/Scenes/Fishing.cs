@@ -13,6 +13,11 @@ namespace Host.Scenes
 {
 	public static class Fishing
 	{
+		/// <summary>
+		/// In scene order: the capsule (shared roots) before the game manager, whose Start shows the
+		/// banner and sets up the fish designer before the designer's own Start hides its sliders;
+		/// the board before its hook and scenery, whose Start reads what the board's Start made.
+		/// </summary>
 		public static void Build()
 		{
 			Camera camera = SceneKit.MainCamera(new Vector3(0, 0, -10), true);
@@ -106,7 +111,7 @@ namespace Host.Scenes
 		static Fishing_GameData Data(Transform prefabs)
 		{
 			Fishing_GameData data = ScriptableObject.CreateInstance<Fishing_GameData>();
-			data.hookPosition = new Vector3(0, 600, 0);
+			data.hookPosition = new Vector3(0, 300, 0);
 			data.hookInGamePosition = Vector3.zero;
 			data.fishingLineColor = Color.white;
 			data.boatPosition = new Vector3(0, 700, 0);

@@ -135,12 +135,25 @@ public class FishingTests : TestEnv
 	[Fact]
 	public void TheFirstOfferStaysAsItWasDrawn()
 	{
-		Start();
-		Fish();
-		bool triple = Panel("ClaimTripleOffer").activeSelf;
-		Assert.True(triple, "the seeded draw offers triple");
-		Engine.Frames(3);
-		Assert.True(Panel("ClaimTripleOffer").activeSelf && !Panel("ClaimDoubleOffer").activeSelf);
+		bool sawTriple = false;
+		for (int catches = 0; catches < 4 && !sawTriple; catches++)
+		{
+			Start();
+			Commands.Run("click TapToFish");
+			Until(() => Board.boardState == Fishing_BoardManager.BoardState.Collecting);
+			foreach (Fishing_Fish fish in Board.fishes.Take(catches))
+			{
+				fish.transform.position = Panel("Hook").transform.position;
+				Engine.Frames(2);
+			}
+			Until(() => Board.boardState == Fishing_BoardManager.BoardState.Claim);
+			bool triple = Panel("ClaimTripleOffer").activeSelf;
+			Engine.Frames(2);
+			Assert.Equal(triple, Panel("ClaimTripleOffer").activeSelf);
+			Assert.NotEqual(triple, Panel("ClaimDoubleOffer").activeSelf);
+			sawTriple = triple;
+		}
+		Assert.True(sawTriple, "one of the draws offers triple");
 	}
 
 	[Fact]
