@@ -82,6 +82,7 @@ namespace Host
 				case "key": Input.PressKey(w[1]); Engine.Frame(); return true;
 				case "click": Click(w[1]); Engine.Frame(); return true;
 				case "send": Send(w); Engine.Frame(); return true;
+				case "type": Type(w[1], string.Join(" ", w.Skip(2))); Engine.Frame(); return true;
 				case "pause": Engine.ApplicationPause(true); Engine.Frame(); return true;
 				case "resume": Engine.ApplicationPause(false); Engine.Frame(); return true;
 				case "dump": Console.Write(Dump(w.Length > 1 ? w[1] : null)); return true;
@@ -101,6 +102,14 @@ namespace Host
 			if (button == null) { Console.WriteLine("no active Button on " + name); return; }
 			if (!button.interactable) Console.WriteLine("Button " + name + " is not interactable");
 			button.OnPointerClick(null);
+		}
+
+		/// <summary>Text typed into the active InputField on the object named NAME.</summary>
+		static void Type(string name, string text)
+		{
+			InputField field = UnityEngine.Object.FindObjectsOfType<InputField>().FirstOrDefault(f => f.name == name);
+			if (field == null) Console.WriteLine("no active InputField on " + name);
+			else field.text = text;
 		}
 
 		static void Send(string[] w)

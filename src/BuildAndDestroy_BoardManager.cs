@@ -197,7 +197,7 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 		blocksToCheck = new Queue<Vector3>(BuildAndDestroy_GameManager.Instance.TotalBlocks());
 		CreateEffectPools();
 		
-		backgroundGradientRandom.Init(argSeed: 42);
+		backgroundGradientRandom.Init(initSeed: 42);
 		block = new MaterialPropertyBlock();
 	}
 
@@ -271,7 +271,7 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
                 Debug.LogFormat($"BuildAndDestroy_BoardManager SetNumBalls(({BuildAndDestroy_EventConstants.MoreBallsAmount[i]})");
                 SetNumBalls(numBalls + BuildAndDestroy_EventConstants.MoreBallsAmount[i]);
                 CommonCapsule.Instance.SendEvent(BuildAndDestroy_EventConstants.EventMoreBallsReceived[i]);
-                BuildAndDestroy_Anayltics.Instance.SendMoreBallsData(levelText: BuildAndDestroy_GameManager.Instance.GetLevel(), levelIndex: currentLevelIndex);
+                BuildAndDestroy_Anayltics.Instance.SendMoreBallsData(level: BuildAndDestroy_GameManager.Instance.GetLevel(), levelIndex: currentLevelIndex);
             }
         }
 
@@ -495,10 +495,10 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 		
 		// this is send before level was incremented
 		BuildAndDestroy_Anayltics.Instance.SendLevelData(
-		levelText: BuildAndDestroy_GameManager.Instance.GetLevel(),
+		level: BuildAndDestroy_GameManager.Instance.GetLevel(),
 		levelIndex: currentLevelIndex,
-		levelClicks: numShotsFired,
-		levelState: 1        // something happened 
+		numShots: numShotsFired,
+		status: 1        // something happened 
 		);
 		CommonCapsule.Instance.SendLevelEndEvent(currentLevelIndex, numShotsFired);		
         currentLevelProgress++;        
@@ -579,7 +579,7 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 			
 	public void TryToFireBall(Vector3 mousePosition)
 	{
-		if (gameData.inputType == BuildAndDestroy_GameData.InputType.DragToFire)
+		if (gameData.inputType == BuildAndDestroy_GameData.InputType.TapToAim)
 		{
 			// cast ray
 			Ray ray = BuildAndDestroy_GameManager.Instance.mainCamera.ScreenPointToRay(mousePosition);
@@ -734,7 +734,7 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 		float percentComplete = (float)(totalLevelCubes - currentLevelCubes) / totalLevelCubes;
 		percentComplete /= gameData.boardCompletionPercent;
 
-		inGameUI.UpdateBoardProgressUI(argProgress: percentComplete);
+		inGameUI.UpdateBoardProgressUI(progress: percentComplete);
 
 		// The board stays in play only while blocks remain in play and the completion threshold is
 		// not reached; otherwise the else branch below picks cleared or level complete.
@@ -952,6 +952,9 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 				{
 					cubeMap.pppCubesArray[x, y, z].visited = false;
 					cubeMap.pppCubesArray[x, y, z].hanging = false;
+					// A cube hidden inside a shape shows again once a neighbour has moved or gone.
+					BuildAndDestroy_Cube hidden = cubeMap.pppCubesArray[x, y, z];
+					if (!hidden.gameObject.activeSelf && hidden.colorIndex > -1 && !hidden.Moved() && cubeMap.CheckMovedNearMe(x, y, z)) hidden.gameObject.SetActive(true);
 				}		
 			}		
 		}
@@ -1109,10 +1112,10 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 	public void QuitGame(bool showInterstitial)
 	{
 		BuildAndDestroy_Anayltics.Instance.SendLevelData(
-			levelText: BuildAndDestroy_GameManager.Instance.GetLevel(),
+			level: BuildAndDestroy_GameManager.Instance.GetLevel(),
 			levelIndex: currentLevelIndex,
-			levelClicks: numShotsFired,
-			levelState: 0		// didnt clear, player quit
+			numShots: numShotsFired,
+			status: 0		// didnt clear, player quit
 			);										
 		currentLevelProgress = 0;
 		SetNumBalls(0);
@@ -1128,10 +1131,10 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 		// when the drop animation ends.
 		SetBoardState(BoardState.InGame);        		
 		BuildAndDestroy_Anayltics.Instance.SendLevelData(
-			levelText: BuildAndDestroy_GameManager.Instance.GetLevel(),
+			level: BuildAndDestroy_GameManager.Instance.GetLevel(),
 			levelIndex: currentLevelIndex,
-			levelClicks: numShotsFired,
-			levelState: 0		// dont count this, player didnt clear this level
+			numShots: numShotsFired,
+			status: 0		// dont count this, player didnt clear this level
 			);										
         SetNumBalls(0);
 		numShotsFired = 0;	 		
@@ -1201,7 +1204,7 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 				// do an array search of custom levels starting at random index
 				int randomIndex = (int)(Mathf.Floor(levelRandomGenerator.Random()*customLevels));
 				
-				randomLevelAssigned = BuildAndDestroy_GameManager.Instance.TryToLoadCustomLevel(argIndex: randomIndex);
+				randomLevelAssigned = BuildAndDestroy_GameManager.Instance.TryToLoadCustomLevel(customLevelIndex: randomIndex);
 				// -1 marks a custom level, so no built-in index is recorded for it.
 				currentLevelIndex = -1;
 			}
@@ -1272,7 +1275,7 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 			// save the game with the pref data
 			BuildAndDestroy_GameManager.Instance.Save();			
 
-			BuildAndDestroy_GameManager.Instance.LoadLevel(levelIndex: currentLevelIndex);		
+			BuildAndDestroy_GameManager.Instance.LoadLevel(index: currentLevelIndex);		
 			
 		}
 		

@@ -163,7 +163,7 @@ public class BuildAndDestroy_BuildManager : MonoBehaviour
                                 // Scaling the hit normal by the grid step gives the neighbouring
                                 // cell offset on the hit face.
                                 Vector3 hitFlatNormal = hitNormal * MonoBehaviourSingleton<BuildAndDestroy_GameManager>.Instance.floorScale;
-                                if(currentColorIndex > -1)
+                                if(currentColorIndex > -1 && buildState == BuildState.Draw)
                                 {
                                     // Add the cube
                                     Vector3 newCubePosition = oldCubePosition + hitFlatNormal;
@@ -201,7 +201,7 @@ public class BuildAndDestroy_BuildManager : MonoBehaviour
                                     if(x >= 0 && x < gameManager.gridWidth && z >= 0 && z < gameManager.gridDepth && y >= 0 && y < gameManager.gridHeight)
                                     {
                                         BuildAndDestroy_Cube cube = gameManager.cubeMap.GetCube(x, y, z);
-                                        cube.SetColorIndex(currentColorIndex);
+                                        cube.SetColorIndex(-1);
                                         UpdateUsedBlocksUI();
                                     }
                                 }

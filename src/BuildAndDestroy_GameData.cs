@@ -22,7 +22,7 @@ public class BuildAndDestroy_GameData : ScriptableObject
 	/// <summary>
 	/// The input type for game control.
 	/// </summary>
-	public enum InputType {TapToAim, HoldToFire, DoubleTapToAim};
+	public enum InputType {TapToAim, HoldToFire, DoubleTapToAim, GyroToAim};
 	/// <summary>
 	/// The current input type in use.
 	/// </summary>

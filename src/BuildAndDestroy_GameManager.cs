@@ -554,7 +554,7 @@ public class BuildAndDestroy_GameManager : Common_GameManager<BuildAndDestroy_Ga
 
     public void SaveShareCode(int shareCode, int levelIndex) {
         saveData.customLevels[levelIndex].shareCode = shareCode;
-        boardManager.buildGallery.buildGalleryIcons[currentCustomLevelIndex].UpdateShareCode(levelIndex);
+        boardManager.buildGallery.buildGalleryIcons[levelIndex].UpdateShareCode(levelIndex);
         Save();
     }
 

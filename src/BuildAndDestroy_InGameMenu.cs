@@ -173,7 +173,7 @@ public class BuildAndDestroy_InGameMenu : MonoBehaviour
     public void DoubleTapToAimStateChanged()
     {
         if ((boardManager.doubleTapToAimState ==
-            BuildAndDestroy_BoardManager.DoubleTapToAimState.Off))
+            BuildAndDestroy_BoardManager.DoubleTapToAimState.None))
         {
             // Animators are re-enabled before hiding, so the next aim starts animated again.
             if(verticalArrowAnimator != null)

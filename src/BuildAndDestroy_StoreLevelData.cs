@@ -61,7 +61,7 @@ public class BuildAndDestroy_StoreLevelData : Singleton<BuildAndDestroy_StoreLev
             string [] storeLevelResult = www.downloadHandler.text.Split(';');
             int levelIndex = int.Parse(storeLevelResult[0]);
             int retrieveIndex = int.Parse(storeLevelResult[1]);
-            BuildAndDestroy_GameManager.Instance.SaveShareCode(levelIndex, retrieveIndex);
+            BuildAndDestroy_GameManager.Instance.SaveShareCode(retrieveIndex, levelIndex);
 
             // The queue only keeps draining after a successful upload.
             if (levelDataQueue.Count > 0)

@@ -72,9 +72,16 @@ namespace UnityEngine
 		{
 			foreach (Rigidbody body in Active<Rigidbody>()) body.Step(dt);
 			var colliders = Active<Collider>().Where(c => c.enabled).Select(c => (collider: c, body: c.attachedRigidbody, bounds: c.bounds)).ToList();
+			boundsAtStep = colliders.ToDictionary(c => c.collider, c => c.bounds);
+			// Broad phase: only the pairs whose boxes overlap along x are tested, in the order of the full pair loop.
+			int[] byX = Enumerable.Range(0, colliders.Count).OrderBy(i => colliders[i].bounds.min.x).ToArray();
+			var candidates = new List<(int i, int j)>();
+			for (int p = 0; p < byX.Length; p++)
+				for (int q = p + 1; q < byX.Length && colliders[byX[q]].bounds.min.x <= colliders[byX[p]].bounds.max.x; q++)
+					candidates.Add((Math.Min(byX[p], byX[q]), Math.Max(byX[p], byX[q])));
+			candidates.Sort();
 			var now = new Dictionary<(int, int), (Collider a, Collider b, bool trigger)>();
-			for (int i = 0; i < colliders.Count; i++)
-				for (int j = i + 1; j < colliders.Count; j++)
+			foreach ((int i, int j) in candidates)
 				{
 					Collider a = colliders[i].collider, b = colliders[j].collider;
 					Rigidbody ra = colliders[i].body, rb = colliders[j].body;
@@ -83,7 +90,7 @@ namespace UnityEngine
 					if ((ra == null && rb == null) || ra == rb) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					if (!trigger && (ra == null || ra.isKinematic) && (rb == null || rb.isKinematic)) continue;
-					if (ignored.Contains(Key(a, b)) || !colliders[i].bounds.Intersects(colliders[j].bounds)) continue;
+					if (!colliders[i].bounds.Intersects(colliders[j].bounds) || ignored.Contains(Key(a, b))) continue;
 					now[Key(a, b)] = (a, b, trigger);
 				}
 			var before = touching;
@@ -95,6 +102,10 @@ namespace UnityEngine
 				if (!now.ContainsKey(pair.Key) && Live(pair.Value.a) && Live(pair.Value.b)) Send(pair.Value.a, pair.Value.b, pair.Value.trigger, "Exit");
 		}
 
+		/// <summary>The colliders' boxes at this step's contact search (contacts describe the step, as in Unity).</summary>
+		static Dictionary<Collider, Bounds> boundsAtStep = new Dictionary<Collider, Bounds>();
+		static Bounds StepBounds(Collider c) { return boundsAtStep.TryGetValue(c, out Bounds b) ? b : c.bounds; }
+
 		static bool Live(Collider c) { return c != null && c.enabled && c.gameObject.activeInHierarchy; }
 
 		/// <summary>OnCollision/OnTrigger + phase to each side's scripts (the collider's object and its body's), each about the other.</summary>
@@ -103,7 +114,7 @@ namespace UnityEngine
 			foreach ((Collider self, Collider other) in new[] { (a, b), (b, a) })
 			{
 				if (self == null) continue;
-				object arg = trigger ? (object)other : new Collision(self, other);
+				object arg = trigger ? (object)other : new Collision(self, other, StepBounds(self), StepBounds(other));
 				string message = (trigger ? "OnTrigger" : "OnCollision") + phase;
 				Engine.SendMessageToObject(self.gameObject, message, arg);
 				Rigidbody body = self.attachedRigidbody;
@@ -111,7 +122,7 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); ignored.Clear(); touching.Clear(); }
+		internal static void Reset() { gravity = new Vector3(0, -9.81f, 0); ignored.Clear(); touching.Clear(); boundsAtStep.Clear(); }
 	}
 }
 
@@ -223,10 +234,9 @@ namespace UnityEngine
 	/// <summary>What one side of a contact is told about the other: one contact at the middle of the overlap, its normal on the axis of least overlap.</summary>
 	public class Collision
 	{
-		internal Collision(Collider self, Collider other)
+		internal Collision(Collider self, Collider other, Bounds a, Bounds b)
 		{
 			collider = other;
-			Bounds a = self.bounds, b = other.bounds;
 			Vector3 min = Vector3.Max(a.min, b.min), max = Vector3.Min(a.max, b.max), overlap = max - min;
 			int axis = overlap.x <= overlap.y && overlap.x <= overlap.z ? 0 : overlap.y <= overlap.z ? 1 : 2;
 			Vector3 normal = Vector3.zero;

@@ -84,6 +84,9 @@ namespace UnityEngine.UI
 		public bool raycastTarget = true;
 		public RectTransform rectTransform { get { return transform as RectTransform; } }
 		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
+		public static Material defaultGraphicMaterial { get; } = new Material((Shader)null);
+		/// <summary>The material drawn with: its own, else the shared default (no material modifiers here).</summary>
+		public Material materialForRendering { get { return material != null ? material : defaultGraphicMaterial; } }
 		public void SetAllDirty() { }
 		public void SetNativeSize() { }
 		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color = new Color(color.r, color.g, color.b, alpha); }

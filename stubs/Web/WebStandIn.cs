@@ -1,6 +1,7 @@
 // Stand-in for the studio's web servers (stats, analytics and level store), one small HttpListener
 // program on 127.0.0.1. GET / (the internet check) answers 200; every form post is stored, one line
-// a post ("path field=value&..."), in posts.txt under its folder and answered 200.
+// a post ("path field=value&..."), in posts.txt under its folder and answered 200. The level store
+// keeps uploaded levels (in memory) and answers them by share code.
 // Point the games at it with WEB_STAND_IN=127.0.0.1:PORT.
 using System;
 using System.Collections.Generic;
@@ -90,9 +91,26 @@ namespace Stubs
 			context.Response.Close();
 		}
 
-		/// <summary>The answer's body for a post to this path (empty for the analytics posts).</summary>
+		/// <summary>The level store's shared levels by share code (the first one is 1000).</summary>
+		readonly Dictionary<int, string> levels = new Dictionary<int, string>();
+
+		/// <summary>
+		/// The answer's body for a post to this path: the level store answers an upload with
+		/// "LevelIndex;share code" and a share code with its level (empty when unknown); the analytics
+		/// posts get an empty body.
+		/// </summary>
 		protected virtual string Post(string path, List<KeyValuePair<string, string>> fields)
 		{
+			string Field(string name) { return fields.FirstOrDefault(f => f.Key == name).Value ?? ""; }
+			if (path.EndsWith("/buildanddestroy_addlevel.php"))
+				lock (gate)
+				{
+					int code = 1000 + levels.Count;
+					levels[code] = Field("LevelData");
+					return Field("LevelIndex") + ";" + code;
+				}
+			if (path.EndsWith("/buildanddestroy_loadlevel.php"))
+				lock (gate) return int.TryParse(Field("LevelIndex"), out int code) && levels.TryGetValue(code, out string level) ? level : "";
 			return "";
 		}
 
