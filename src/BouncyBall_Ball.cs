@@ -13,6 +13,7 @@ public class BouncyBall_Ball : MonoBehaviour {
 		PrepareToFire,		// hide over bottom of screen before launch	
 		InPlay,				// currently in play
 		InPipe,				// in pipe
+		InBay,				// in the bay, still counted as on the board
 		Out					// currently outside fo play
 		
 	};

@@ -403,13 +403,13 @@ public class BouncyBall_BoardManager : MonoBehaviour
         }
     }
     /// <summary>
-    /// Moves the first Out ball in the pool into play; does nothing once the pool has none left.
+    /// Moves the first ball waiting to start into play; does nothing once the pool has none left.
     /// </summary>
     void StartABall()
     {
         for (int i = 0; i < maxBalls; i++)
         {
-            if (balls[i].getState() == BouncyBall_Ball.BallState.Out)
+            if (balls[i].getState() == BouncyBall_Ball.BallState.WaitingToStart)
             {
                 balls[i].StartBall();
                 break;

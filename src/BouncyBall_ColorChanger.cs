@@ -38,7 +38,7 @@ public class BouncyBall_ColorChanger : MonoBehaviour
 		colorIndex = (int)Mathf.Floor(dialRb.transform.localEulerAngles.z / 45.0f);
 		colorIndex = (ballColors.color.Length - 1) - colorIndex - ((ballColors.color.Length - 1) - 2);
 		if (colorIndex < 0)
-			colorIndex += ballColors.color.Length - 1;
+			colorIndex += ballColors.color.Length;
 
 		// The dial's spin is reapplied whenever physics has changed it, keeping a constant
 		// rotation.

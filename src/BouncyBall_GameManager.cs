@@ -19,6 +19,10 @@ public class BouncyBall_GameManager : MonoBehaviour
     BouncyBall_GameData gameData = new BouncyBall_GameData();
 
     public GameObject[] gameCanvases;
+    /// <summary>
+    /// The sound effects the game plays, registered with the SoundManager in Init.
+    /// </summary>
+    public CommonSoundData soundData;
     
     bool loadedFromSave;
 
@@ -41,6 +45,7 @@ public class BouncyBall_GameManager : MonoBehaviour
     {
         // init audio
         audioSource = GetComponent<AudioSource>();
+        SoundManager.Instance.SetSoundData(soundData);
 
         SetGameState(GameState.MainMenu);
     }

@@ -28,16 +28,18 @@ namespace UnityEngine
 		{
 			foreach (Rigidbody2D body in Engine.FindObjects(typeof(Rigidbody2D), false).Cast<Rigidbody2D>().ToList()) body.Integrate(dt);
 			List<Collider2D> colliders = Engine.FindObjects(typeof(Collider2D), false).Cast<Collider2D>().OrderBy(c => c.GetInstanceID()).ToList();
+			Dictionary<Collider2D, Rigidbody2D> bodies = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
+			Dictionary<Collider2D, Bounds> boxes = colliders.ToDictionary(c => c, c => c.bounds);
 			Dictionary<(int, int), (Collider2D a, Collider2D b, bool trigger)> now = new Dictionary<(int, int), (Collider2D, Collider2D, bool)>();
 			List<(Collider2D a, Collider2D b, string phase, bool trigger, Vector2 point, Vector2 normal)> messages = new List<(Collider2D, Collider2D, string, bool, Vector2, Vector2)>();
 			for (int i = 0; i < colliders.Count; i++)
 				for (int j = i + 1; j < colliders.Count; j++)
 				{
 					Collider2D a = colliders[i], b = colliders[j];
-					Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+					Rigidbody2D ra = bodies[a], rb = bodies[b];
 					if ((ra == null && rb == null) || ra == rb) continue;
 					if (ignoredLayers.Contains((Mathf.Min(a.gameObject.layer, b.gameObject.layer), Mathf.Max(a.gameObject.layer, b.gameObject.layer)))) continue;
-					if (!Overlap(a, b, out Vector2 point, out Vector2 normal)) continue;
+					if (!Intersect(boxes[a], boxes[b]) || !Overlap(a, b, out Vector2 point, out Vector2 normal)) continue;
 					bool trigger = a.isTrigger || b.isTrigger;
 					(int, int) key = (a.GetInstanceID(), b.GetInstanceID());
 					now[key] = (a, b, trigger);
@@ -69,6 +71,9 @@ namespace UnityEngine
 			foreach (GameObject go in receivers)
 				if (go != null && go.activeInHierarchy) Engine.SendMessageToObject(go, name, arg);
 		}
+
+		/// <summary>Whether two boxes meet in x and y (a shape lies inside its bounds, so shapes whose bounds do not meet cannot overlap).</summary>
+		static bool Intersect(Bounds a, Bounds b) { return a.min.x <= b.max.x && b.min.x <= a.max.x && a.min.y <= b.max.y && b.min.y <= a.max.y; }
 
 		/// <summary>Circles by distance, boxes by their bounds; normal points from b to a, point is on or inside both.</summary>
 		static bool Overlap(Collider2D a, Collider2D b, out Vector2 point, out Vector2 normal)
