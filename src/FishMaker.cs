@@ -23,6 +23,14 @@ public class FishMaker : ObjectMaker
 
     Texture2D[] finalTextures = new Texture2D[2];
 
+    protected override void Awake()
+    {
+        base.Awake();
+
+        // Part buttons, sliders and value lists are built once, when the editor first shows.
+        Init();
+    }
+
     protected override void Start()
     {
         base.Start();

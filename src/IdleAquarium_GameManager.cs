@@ -43,6 +43,8 @@ public class IdleAquarium_GameManager : Idle_GameManager
     {
 
         IdleAquarium_Fish selectedProducer = (IdleAquarium_Fish)idleZone.GetSelectedProducer();
+        // The fish keeps the new design, which is what the zone saves.
+        selectedProducer.sliderValuesString = ((FishMaker)objectMaker).sliderValuesString;
 
         // Tail goes first, then the fish is placed and its textures are set before returning to
         // the zone.

@@ -49,10 +49,15 @@ public class Idle_Aquarium : Idle_Zone
 
     public override void LoadGameSpecificSerlializedData(string data)
     {
-        data.Split(';');
+        string[] fishValuesStrings = data.Split(';');
 
-        for (int producerIndex = 0; producerIndex < producers.Length; producerIndex++)
+        for (int producerIndex = 0; producerIndex < producers.Length && producerIndex < fishValuesStrings.Length; producerIndex++)
         {
+            IdleAquarium_Fish fish = (IdleAquarium_Fish)producers[producerIndex];
+            fish.sliderValuesString = fishValuesStrings[producerIndex];
+            // A bought fish starts swimming, as it does when it leaves the fish editor.
+            if (fish.GetLevel() > 0)
+                fish.PositionFish();
         }
     }
 }

@@ -100,6 +100,7 @@ public class Idle_GameManager : MonoBehaviourSingleton<Idle_GameManager>
 
         saveData = new Idle_SaveData();
         saveData.Clear();
+        Load();
 
         // Start
         money.SetNumber(1000.0f);
@@ -187,6 +188,10 @@ public class Idle_GameManager : MonoBehaviourSingleton<Idle_GameManager>
     /// </summary>
     public void Save()
     {
+        // No zone is open on the zone selection screen; saving it there would wipe what Load read.
+        if (gameState == GameState.ZoneSelection)
+            return;
+
         // Save current zone
         zoneEarnings[selectedZoneIndex].Copy(idleZone.GetZoneEarnings());
 
@@ -195,6 +200,7 @@ public class Idle_GameManager : MonoBehaviourSingleton<Idle_GameManager>
         // Levels are stored as comma-separated text, for example three producers at levels 2, 0
         // and 5 give "2,0,5".
         saveData.producerLevels[selectedZoneIndex] = idleZone.GetSerializedProducerLevelsString();
+        saveData.fishValuesStrings[selectedZoneIndex] = idleZone.GetGameSpecificSerlializedData();
 
         // Serialize file
         File.WriteAllText(Application.persistentDataPath + saveFileName, JsonUtility.ToJson(saveData));
@@ -218,6 +224,19 @@ public class Idle_GameManager : MonoBehaviourSingleton<Idle_GameManager>
 
             CalculateTotalEarnings();
         }
+    }
+
+    /// <summary>
+    /// Gives the zone being opened the producer levels and game data saved for it; a zone never
+    /// saved keeps its producers at level 0.
+    /// </summary>
+    public void LoadZoneData(int zoneIndex)
+    {
+        if (string.IsNullOrEmpty(saveData.producerLevels[zoneIndex]))
+            return;
+
+        idleZone.LoadSerializedProducerLevelsString(saveData.producerLevels[zoneIndex]);
+        idleZone.LoadGameSpecificSerlializedData(saveData.fishValuesStrings[zoneIndex]);
     }
 
     void TestExponentNumber()

@@ -36,7 +36,8 @@ public class Idle_Zone : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call makes a new set of producers at level 0; earlier instances are not removed here.
+    /// Each call makes a new set of producers at their saved levels (level 0 when none); earlier
+    /// instances are not removed here.
     /// </summary>
     public void Init(int zoneIndex)
     {
@@ -53,6 +54,8 @@ public class Idle_Zone : MonoBehaviour
 
             producers[i] = producer;
         }
+
+        Idle_GameManager.Instance.LoadZoneData(zoneIndex);
 
         producerOptions.InitLabels(zoneIndex);
     }
@@ -184,6 +187,23 @@ public class Idle_Zone : MonoBehaviour
         }
 
         return serializedProducerLevels;
+    }
+
+    /// <summary>
+    /// Reads the string GetSerializedProducerLevelsString writes, for example "2,0,5", and shows
+    /// every producer above level 0.
+    /// </summary>
+    public void LoadSerializedProducerLevelsString(string serializedProducerLevels)
+    {
+        string[] levels = serializedProducerLevels.Split(',');
+        for (int i = 0; i < producers.Length && i < levels.Length; i++)
+        {
+            producers[i].SetLevel(int.Parse(levels[i]));
+            if (producers[i].GetLevel() > 0)
+                producers[i].ShowProducer();
+        }
+
+        CalculateZoneEarnings();
     }
 
     public virtual string GetGameSpecificSerlializedData()

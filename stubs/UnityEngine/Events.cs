@@ -56,5 +56,8 @@ namespace UnityEditor.Events
 	{
 		public static void AddPersistentListener(UnityEvent unityEvent, UnityAction call) { unityEvent.persistent.Add(call); }
 		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) { unityEvent.persistent.Add(call); }
+		// A call with a fixed argument, as the inspector stores one; Instantiate keeps it on the original target.
+		public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) { unityEvent.persistent.Add((UnityAction)(() => call(argument))); }
+		public static void AddFloatPersistentListener(UnityEventBase unityEvent, UnityAction<float> call, float argument) { unityEvent.persistent.Add((UnityAction)(() => call(argument))); }
 	}
 }
