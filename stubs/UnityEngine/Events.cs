@@ -70,5 +70,6 @@ namespace UnityEditor.Events
 		public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) { unityEvent.persistent.Add((call, new object[] { argument })); }
 		public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) { unityEvent.persistent.Add((call, new object[] { argument })); }
 		public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument) { unityEvent.persistent.Add((call, new object[] { argument })); }
+		public static void AddFloatPersistentListener(UnityEventBase unityEvent, UnityAction<float> call, float argument) { unityEvent.persistent.Add((call, new object[] { argument })); }
 	}
 }
