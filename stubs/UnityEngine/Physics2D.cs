@@ -1,7 +1,8 @@
 // Stand-in for Unity's 2D physics (plain): Rigidbody2D integrates gravity, drag and velocity in the
 // fixed step; box and circle colliders have bounds; overlapping colliders (at least one with a body)
 // get OnTriggerEnter2D/Stay2D/Exit2D or OnCollisionEnter2D/Stay2D/Exit2D with a contact point and
-// normal. No other response: no bounce, no friction, nothing is pushed apart.
+// normal; Collider2D.Distance measures the gap between two shapes; a WheelJoint2D's motor turns its wheel.
+// No other response: no bounce, no friction, nothing is pushed apart.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -26,6 +27,7 @@ namespace UnityEngine
 		/// <summary>One fixed step: bodies move, then touching pairs get Enter/Stay, pairs that came apart (or lost a collider) get Exit.</summary>
 		static void Step(float dt)
 		{
+			foreach (WheelJoint2D joint in Engine.FindObjects(typeof(WheelJoint2D), false).Cast<WheelJoint2D>().ToList()) joint.Drive();
 			foreach (Rigidbody2D body in Engine.FindObjects(typeof(Rigidbody2D), false).Cast<Rigidbody2D>().ToList()) body.Integrate(dt);
 			List<Collider2D> colliders = Engine.FindObjects(typeof(Collider2D), false).Cast<Collider2D>().OrderBy(c => c.GetInstanceID()).ToList();
 			Dictionary<(int, int), (Collider2D a, Collider2D b, bool trigger)> now = new Dictionary<(int, int), (Collider2D, Collider2D, bool)>();
@@ -133,6 +135,55 @@ namespace UnityEngine
 		internal Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 		internal Vector2 center { get { return transform.TransformPoint(offset); } }
 		public abstract Bounds bounds { get; }
+
+		/// <summary>The gap between the two shapes (negative when they overlap): circles by their centres and radii, boxes by their bounds. Invalid when either collider is off.</summary>
+		public ColliderDistance2D Distance(Collider2D collider)
+		{
+			ColliderDistance2D result = new ColliderDistance2D { isValid = collider != null && isActiveAndEnabled && collider.isActiveAndEnabled };
+			if (!result.isValid) return result;
+			if (this is CircleCollider2D a && collider is CircleCollider2D b) { result.distance = (a.center - b.center).magnitude - a.worldRadius - b.worldRadius; return result; }
+			CircleCollider2D circle = this as CircleCollider2D ?? collider as CircleCollider2D;
+			Bounds box = (circle == this ? collider : this).bounds;
+			if (circle != null)
+			{
+				Vector2 c = circle.center;
+				Vector2 p = new Vector2(Mathf.Clamp(c.x, box.min.x, box.max.x), Mathf.Clamp(c.y, box.min.y, box.max.y));
+				float inside = Mathf.Min(Mathf.Min(c.x - box.min.x, box.max.x - c.x), Mathf.Min(c.y - box.min.y, box.max.y - c.y));
+				result.distance = (p != c ? (c - p).magnitude : -inside) - circle.worldRadius;
+				return result;
+			}
+			Bounds other = collider.bounds;
+			float dx = Mathf.Max(other.min.x - box.max.x, box.min.x - other.max.x), dy = Mathf.Max(other.min.y - box.max.y, box.min.y - other.max.y);
+			result.distance = dx > 0 && dy > 0 ? Mathf.Sqrt(dx * dx + dy * dy) : Mathf.Max(dx, dy);
+			return result;
+		}
+	}
+
+	/// <summary>What Collider2D.Distance answers.</summary>
+	public struct ColliderDistance2D
+	{
+		public float distance { get; set; }
+		public bool isValid { get; set; }
+	}
+
+	/// <summary>A wheel on its body: while useMotor is on, each fixed step turns the connected body (the wheel) at motor.motorSpeed degrees per second relative to this body.</summary>
+	public sealed class WheelJoint2D : Behaviour
+	{
+		public Rigidbody2D connectedBody { get; set; }
+		public bool useMotor { get; set; }
+		public JointMotor2D motor { get; set; }
+
+		internal void Drive()
+		{
+			if (!useMotor || connectedBody == null || !isActiveAndEnabled) return;
+			Rigidbody2D body = GetComponentInParent<Rigidbody2D>();
+			connectedBody.angularVelocity = (body != null ? body.angularVelocity : 0f) + motor.motorSpeed;
+		}
+	}
+
+	public struct JointMotor2D
+	{
+		public float motorSpeed { get; set; }
 	}
 
 	public sealed class BoxCollider2D : Collider2D
