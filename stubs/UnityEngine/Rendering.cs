@@ -119,14 +119,16 @@ namespace UnityEngine
 		public SpriteDrawMode drawMode;
 		Vector2 sizeValue = Vector2.one;
 		public Vector2 size { get { return drawMode == SpriteDrawMode.Simple && sprite != null ? (Vector2)sprite.bounds.size : sizeValue; } set { sizeValue = value; } }
-		/// <summary>The sprite's (or the set size's) box, scaled and placed by the transform.</summary>
+		/// <summary>The world box around the sprite's (or the set size's) corners, scaled, turned and placed by the transform.</summary>
 		public override Bounds bounds
 		{
 			get
 			{
-				Vector3 s = Vector3.Scale(new Vector3(size.x, size.y, 0), transform.lossyScale);
 				Vector3 c = sprite != null ? (Vector3)sprite.bounds.center : Vector3.zero;
-				return new Bounds(transform.TransformPoint(c), new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), 0));
+				Bounds b = new Bounds(transform.TransformPoint(c), Vector3.zero);
+				foreach (Vector2 corner in new[] { new Vector2(-1, -1), new Vector2(-1, 1), new Vector2(1, -1), new Vector2(1, 1) })
+					b.Encapsulate(transform.TransformPoint(c + (Vector3)Vector2.Scale(corner, size) * 0.5f));
+				return new Bounds(b.center, new Vector3(b.size.x, b.size.y, 0));
 			}
 		}
 	}
@@ -238,7 +240,8 @@ namespace UnityEngine
 		public void SetPixels(Color[] colors) { for (int i = 0; i < colors.Length && i < width * height; i++) SetPixel(i % width, i / width, colors[i]); }
 		public void SetPixels(int x, int y, int w, int h, Color[] colors) { for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, colors[j * w + i]); }
 		public void SetPixels32(Color32[] colors) { SetPixels(colors.Select(c => (Color)c).ToArray()); }
-		public byte[] GetRawTextureData() { return data; }
+		/// <summary>A copy of the pixel bytes, as Unity's byte[] form gives; LoadRawTextureData puts bytes back.</summary>
+		public byte[] GetRawTextureData() { return (byte[])data.Clone(); }
 		public void LoadRawTextureData(byte[] bytes) { Array.Copy(bytes, data, Math.Min(bytes.Length, data.Length)); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps) { }
