@@ -140,7 +140,7 @@ namespace Host
 			if (!t.gameObject.activeInHierarchy) return;
 			sb.Append(new string(' ', depth * 2)).Append(t.name).Append(' ').Append(t.position.ToString());
 			Text text = t.GetComponent<Text>();
-			if (text != null) sb.Append(" \"").Append(text.text).Append('"');
+			if (text != null && text.enabled) sb.Append(" \"").Append(text.text).Append('"');
 			TMPro.TMP_Text tmp = t.GetComponent<TMPro.TMP_Text>();
 			if (tmp != null) sb.Append(" \"").Append(tmp.text).Append('"');
 			sb.AppendLine();
