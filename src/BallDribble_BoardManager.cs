@@ -229,7 +229,7 @@ public class BallDribble_BoardManager : MonoBehaviour
 			MonoBehaviourSingleton<BallDribble_GameManager>.Instance.Save ();
 			// Stays on until LevelStartTrigger clears it.
 			playerInvincible = true;
-			Singleton<SELRETECAnalytics>.Instance.SendLevelData (currentLevelIndex, 1);
+			Singleton<SELRETECAnalytics>.Instance.SendLevelData (levelIndex, 1);
 			return true;
 
 		}

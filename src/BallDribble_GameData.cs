@@ -36,7 +36,8 @@ public class BallDribble_GameData : ScriptableObject
 	public enum FloorPosition {
 		Middle,
 		Left,
-		Right
+		Right,
+		None
 	}
 
 	[Header("Game Data")]	

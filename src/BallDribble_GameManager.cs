@@ -106,11 +106,15 @@ public class BallDribble_GameManager : Common_GameManager<BallDribble_GameManage
 		Common_OptionsMenu.backToMainMenuDelegate = GoToMainMenu;
 		Common_OptionsMenu.muteSFXDelegate = MuteSFX;
 		Common_OptionsMenu.muteMusicDelegate = MuteMusic;
+		Common_OptionsMenu.toggleMuteDelegate = ToggleMute;
 		MusicManager.Instance.audioClips = GetGameData ().soundData.music;
 		SetGameState (GameState.Loading);
 
 		boardManager.player.forceMultiplier = gameData.forceMultiplier;
 		boardManager.player.diffMultiplier = gameData.diffMultiplier;
+		boardManager.player.firingRate = gameData.firingRate;
+		if (gameData.generateLevelsOnStart)
+			levelGenerator.GenerateLevels ();
 	}
 
 	// Change to game state
@@ -217,8 +221,8 @@ public class BallDribble_GameManager : Common_GameManager<BallDribble_GameManage
 
 	public void Retry ()
 	{
-		SetGameState (GameState.InGame);
 		boardManager.Retry();
+		SetGameState (GameState.InGame);
 	}
 
 	public BallDribble_GameData GetGameData ()
@@ -246,7 +250,7 @@ public class BallDribble_GameManager : Common_GameManager<BallDribble_GameManage
 
 	public void Save ()
 	{
-		saveData.mute = SoundManager.Instance.audioSource.mute;
+		saveData.muteSFX = SoundManager.Instance.audioSource.mute;
 
 		saveData.currentLevelIndex = boardManager.currentLevelIndex;
 		saveData.muteMusic = MusicManager.Instance.muteMusic;
@@ -274,8 +278,6 @@ public class BallDribble_GameManager : Common_GameManager<BallDribble_GameManage
 		boardManager.currentLevelIndex = saveData.currentLevelIndex;
 
 
-		// Reads muteSFX, while Save writes the sound source's mute state into mute and never
-		// writes muteSFX.
 		MuteSFX (saveData.muteSFX);
 		MuteMusic (saveData.muteMusic);
 	}

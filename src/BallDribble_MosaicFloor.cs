@@ -182,7 +182,7 @@ public class BallDribble_MosaicFloor : MonoBehaviour
 		// achieved percentage. For example, 0.42 shows "MOSAIC 42% CLEARED".
 		if (percentRemoved < BallDribble_GameManager.Instance.gameData.mosaicClearRequirement)
 		{
-			string gameOverMessage = BallDribble_GameManager.Instance.gameData.gameOverMessages [(int)BallDribble_GameOver.GameOverMessageType.DroppedBall];
+			string gameOverMessage = BallDribble_GameManager.Instance.gameData.gameOverMessages [(int)BallDribble_GameOver.GameOverMessageType.Mosaic];
 			gameOverMessage = string.Format ("MOSAIC {0}% CLEARED", (int)(percentRemoved * 100));
 			BallDribble_GameManager.Instance.boardManager.GameOver (gameOverMessage);
 		}

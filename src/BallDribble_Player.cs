@@ -83,9 +83,8 @@ public class BallDribble_Player : MonoBehaviour {
 		if (boardManager.boardState == BallDribble_BoardManager.BoardState.Playing) {
 
 			if (playerObject.transform.localPosition.y < boardManager.GetGameData().minPlayerY) {
-                // Falling below minPlayerY ends the run with message 0, so gameOverMessages needs
-                // at least one entry.
-                string message = MonoBehaviourSingleton<BallDribble_GameManager>.Instance.gameData.gameOverMessages[0];
+                // Falling below minPlayerY ends the run with the LostBall message.
+                string message = MonoBehaviourSingleton<BallDribble_GameManager>.Instance.gameData.gameOverMessages[(int)BallDribble_GameOver.GameOverMessageType.LostBall];
                 boardManager.GameOver(message);
                 return;
             }					

@@ -76,10 +76,9 @@ public class BallDribble_PlayerObject : MonoBehaviour
 
     void OnTriggerEnter(Collider other) {                
         if (other.tag == "Obstacle") {                        
-            // Crashing into an obstacle ends the run with message 2 unless invincibility is on.
-            // gameOverMessages needs at least three entries.
+            // Crashing into an obstacle ends the run with the Crashed message unless invincibility is on.
             if (!boardManager.playerInvincible) {
-                string message = MonoBehaviourSingleton<BallDribble_GameManager>.Instance.gameData.gameOverMessages[2];
+                string message = MonoBehaviourSingleton<BallDribble_GameManager>.Instance.gameData.gameOverMessages[(int)BallDribble_GameOver.GameOverMessageType.Crashed];
                 MonoBehaviourSingleton<BallDribble_GameManager>.Instance.boardManager.GameOver(message);
                 this.Crashed();
             }
@@ -98,9 +97,9 @@ public class BallDribble_PlayerObject : MonoBehaviour
             // GetBullet returns null when every bullet is in use. The next line does not check for
             // that.
             var bullet = this.boardManager.GetMosaicPool().GetBullet();
-            bullet.transform.position = this.gunPositions[index].transform.position;
             // Each gun fires one bullet straight down world +z.
             bullet.Fire(new Vector3(0.0f, 0.0f, 1.0f), velocity);
+            bullet.SetWorldPosition(this.gunPositions[index].transform.position);
         }
 	}
 

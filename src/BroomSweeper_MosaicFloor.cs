@@ -25,13 +25,13 @@ public class BroomSweeper_MosaicFloor : MonoBehaviour {
     // Update is called once per frame
     void Update()
     {
-		// Only pixels tagged with this floor's uniqueID count, because the pool is shared between
+		// Only pixels tagged with this floor's mosaicID count, because the pool is shared between
 		// floors.
 		float total = this.mosaicFloor.width * this.mosaicFloor.height;
 		float mosaicRemaining = 0;
 		for (int i = 0; i < this.mosaicFloor.mosaicPixels.Count; i++) {
 			if (this.mosaicFloor.mosaicPixels[i].isActiveAndEnabled && 
-				this.mosaicFloor.mosaicPixels[i].floorID == this.mosaicFloor.floorCommonParent.uniqueID) {
+				this.mosaicFloor.mosaicPixels[i].floorID == this.mosaicFloor.mosaicID) {
 				mosaicRemaining++;
 			}
 		}
@@ -59,7 +59,7 @@ public class BroomSweeper_MosaicFloor : MonoBehaviour {
 			Debug.LogFormat("OnFloorRemoved floorID {1} - BroomSweeper_MosaicFloor OnFloorRemoved {0}", percentRemoved, this.mosaicFloor.floorCommonParent.uniqueID);
 
 			if (percentRemoved < MonoBehaviourSingleton<BallDribble_GameManager>.Instance.gameData.mosaicClearRequirement) {				
-				var message = MonoBehaviourSingleton<BallDribble_GameManager>.Instance.gameData.gameOverMessages[2];
+				var message = MonoBehaviourSingleton<BallDribble_GameManager>.Instance.gameData.gameOverMessages[(int)BallDribble_GameOver.GameOverMessageType.Mosaic];
 				// This formatted text replaces the message read just above.
 				message = string.Format("MOSAIC {0}% CLEARED", (int)(percentRemoved*100f));
 

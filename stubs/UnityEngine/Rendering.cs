@@ -361,6 +361,10 @@ namespace UnityEngine
 		public Color startColor = Color.white, endColor = Color.white;
 		public bool emitting = true;
 		public void Clear() { }
+		[NonSerialized] Vector3[] points = new Vector3[0];
+		/// <summary>Copies as many trail points as fit into positions and returns that count.</summary>
+		public int GetPositions(Vector3[] positions) { int n = Math.Min(points.Length, positions.Length); Array.Copy(points, positions, n); return n; }
+		public void SetPositions(Vector3[] positions) { points = positions.ToArray(); }
 	}
 
 	public sealed class Light : Behaviour { public Color color = Color.white; public float intensity = 1f; }
