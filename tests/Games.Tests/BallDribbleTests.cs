@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using GoogleMobileAds.Api;
 using Host;
 using UnityEngine;
@@ -9,17 +8,6 @@ using Xunit;
 
 public class BallDribbleTests : TestEnv
 {
-	/// <summary>
-	/// A fresh player has no handlers on the ad wrapper's and the options menu's static events; the
-	/// scenes of earlier tests in this process left theirs (a reward would reach every earlier board).
-	/// </summary>
-	public BallDribbleTests()
-	{
-		foreach (Type type in new[] { typeof(SELRETECAds), typeof(Common_OptionsMenu) })
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-				if (typeof(Delegate).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
-	}
-
 	static BallDribble_GameManager Manager { get { return UnityEngine.Object.FindObjectOfType<BallDribble_GameManager>(); } }
 	static BallDribble_BoardManager Board { get { return Manager.boardManager; } }
 	static Transform Car { get { return Board.player.playerObject.transform; } }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -26,6 +27,11 @@ public abstract class TestEnv : IDisposable
 		GoogleMobileAds.Api.RewardBasedVideoAd.ResetInstance();
 		Assets.SimpleAndroidNotifications.NotificationManager.scheduled.Clear();
 		Application.openedURLs.Clear();
+		// A fresh player has no handlers on the ad wrapper's and the options menu's static events; the
+		// scenes of earlier tests in this process left theirs (a reward would reach every earlier board).
+		foreach (Type type in new[] { typeof(SELRETECAds), typeof(Common_OptionsMenu) })
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (typeof(Delegate).IsAssignableFrom(field.FieldType)) field.SetValue(null, null);
 		Application.logMessageReceived += Record;
 	}
 
