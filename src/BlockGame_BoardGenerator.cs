@@ -40,7 +40,7 @@ public class BlockGame_BoardGenerator {
         // Every cell starts as needing a block, so each layout below only has to mark the cells it
         // removes.
         for (int i = 0; i < boardSize; i++)
-            for (int j = 0; j < boardSize; j++)
+            for (int j = 0; j < boardHeight; j++)
                 MonoBehaviourSingleton<BlockGame_BoardManager>.Instance.SetBlockIndices (i, j, needsBlock);
 
         blocksWide = boardSize;
@@ -59,7 +59,7 @@ public class BlockGame_BoardGenerator {
         switch (boardType) {
             case BoardType.Rectangle:
                 for (int k = 0; k < boardSize; k++) {
-                    for (int j = 0; j < boardSize; j++)
+                    for (int j = 0; j < boardHeight; j++)
                         MonoBehaviourSingleton<BlockGame_BoardManager>.Instance.SetBlockIndices (k, j, notOnMap);
 
                 }
@@ -72,7 +72,7 @@ public class BlockGame_BoardGenerator {
                 // The rectangle layout first clears the whole grid, then restores only the inner
                 // rectangle left after the insets.
                 for (int k = rowInset; k < boardSize - rowInset; k++) {
-                    for (int j = columnInset; j < boardSize - columnInset; j++)
+                    for (int j = columnInset; j < boardHeight - columnInset; j++)
                         MonoBehaviourSingleton<BlockGame_BoardManager>.Instance.SetBlockIndices (k, j, needsBlock);
 
                 }
@@ -113,7 +113,7 @@ public class BlockGame_BoardGenerator {
 
                         int column = boardGeneratorRandom.RandomInt (blocksWide);
 
-                        for (int l = 0; l < blocksWide; l++)
+                        for (int l = 0; l < blocksHigh; l++)
                             MonoBehaviourSingleton<BlockGame_BoardManager>.Instance.SetBlockIndices (column, l, notOnMap);
                     }
                 }

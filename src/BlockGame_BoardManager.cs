@@ -290,6 +290,7 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
 
 
         boardGenerator.Init();
+        CreateBoard(gameData.gameBlock, gameData.border.borderBlock);
 
         resolution = new Vector2(Screen.width, Screen.height);
 
@@ -696,6 +697,8 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
             blocksGoal[i] = currentLevel.goals[i] > 0 ? currentLevel.goals[i] : -1;
         }
 
+        boardGenerator.GenerateBoard();
+        RandomizeBoard();
     }
 
     /// <summary>
@@ -1024,6 +1027,22 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
             }
 
             UpdateNotificationTimer(NotificationState.MovesAdded);
+
+            // A tap on the board plays the cell under it.
+            if (Input.GetMouseButtonDown(0) && bot.running == false
+                && MonoBehaviourSingleton<BlockGame_GameManager>.Instance.GetGameState() == BlockGame_GameManager.GameState.InGame
+                && MonoBehaviourSingleton<BlockGame_GameManager>.Instance.GameBoardInputOK())
+            {
+                Vector2 gridBounds = GetGridBounds();
+                Vector3 tap = blocksContainer.transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
+                int indexI = Mathf.FloorToInt((tap.x + gridBounds.x / 2f) / (gridBounds.y / blocksHigh));
+                int indexJ = blocksHigh - 1 - Mathf.FloorToInt((tap.y + gridBounds.y / 2f) / (gridBounds.y / blocksHigh));
+                if (IndicesInBoard(indexI, indexJ))
+                {
+                    DoPreMove(indexI, indexJ);
+                    DoMove(indexI, indexJ);
+                }
+            }
         }
     }
 
@@ -1285,9 +1304,23 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
         }
     }
 
+    /// <summary>
+    /// Fills every cell on the map with a colour drawn from the level's current piece seed, empties
+    /// the cells off the map and sets the border around them.
+    /// </summary>
     public virtual void RandomizeBoard()
     {
-
+        pieceRandom.SetSeed(currentLevel.GetCurrentPieceSeed());
+        for (int i = 0; i < blocksWide; i++)
+        {
+            for (int j = 0; j < blocksHigh; j++)
+            {
+                blocks[i, j].Reset(true);
+                bool onMap = blockIndices[i, j] != notOnMap;
+                blocks[i, j].SetBlockType(onMap ? 0 : -1, onMap ? GetNextBlockColor() : -1);
+            }
+        }
+        GenerateBorder9Piece();
     }
 
     public void GenerateBorder9Piece()
@@ -1953,20 +1986,38 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
     {
     }
 
+    /// <summary>
+    /// Readies a move on the cell: it becomes the selected cell, the move's removal count starts at
+    /// zero and group sizes are brought up to date.
+    /// </summary>
     public virtual void DoPreMove(int indexI, int indexJ)
     {
+        selectedIndexI = indexI;
+        selectedIndexJ = indexJ;
+        numBlocksRemoved = 0;
+        CalculateBoardChainSizes();
     }
 
+    /// <summary>
+    /// A plain block in a group of two or more marks the group for removal, rippling out from the
+    /// cell, and spends a move. A single block does nothing.
+    /// </summary>
     public virtual void DoMove(int indexI, int indexJ)
     {
+        if (blocks[indexI, indexJ].GetBlockType() == 0 && blockChainSize[indexI, indexJ] > 1)
+        {
+            CountAndMarkBlockChain(indexI, indexJ, true);
+            DecrementMoves();
+            SetBoardState(BoardState.VisuallyCombineBlocks);
+        }
     }
 
     /// <summary>
     /// Plays one bot move synchronously. It runs Update in a loop until the board returns to
     /// PlayerInput, and updateCounter records how many steps that took. A single block scores 0.
     /// With leaf early exit enabled, a plain block at a leaf returns its group size without
-    /// playing. Otherwise the result is the running numBlocksRemoved total, which is not reset
-    /// here.
+    /// playing. Otherwise the result is numBlocksRemoved, which DoPreMove resets, so it counts
+    /// this move alone.
     /// </summary>
     public int BotDoMove(int indexI, int indexJ, bool leaf)
     {

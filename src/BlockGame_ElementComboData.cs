@@ -7,3 +7,10 @@ using UnityEngine;
 public class BlockGame_ElementComboData : ScriptableObject {
 	public Element_Combinations[] elementCombinations;
 }
+
+/// <summary>
+/// One entry of the element combination list.
+/// </summary>
+[System.Serializable]
+public class Element_Combinations {
+}

@@ -66,7 +66,7 @@ public class BlockGame_GameManager : MonoBehaviourSingleton<BlockGame_GameManage
 	public BlockGame_BoardManager boardManager;
 	public BlockGame_Menu_StarCount starCount;
 
-	public BlockGame_LevelSet levelSet;
+	public BlockGame_LevelSet levelSet = new BlockGame_LevelSet();
 
 	public int totalStars;
 
@@ -549,7 +549,7 @@ public class BlockGame_GameManager : MonoBehaviourSingleton<BlockGame_GameManage
 
 	public void GoToGooglePlayRateUsScreen()
 	{
-		Application.OpenURL("market://details?id=" + Application.productName);
+		Application.OpenURL("market://details?id=" + Application.identifier);
 		GoToLevelStartScreen ();
 	}
 
@@ -571,11 +571,8 @@ public class BlockGame_GameManager : MonoBehaviourSingleton<BlockGame_GameManage
 		MonoBehaviourSingleton<SoundManager>.Instance.PlaySFX ("level completed");
 		int stars = GetNumStarsForCurrentState();
 		// Only a better result overwrites the saved stars for this level.
-		if (stars > saveData.stars [MonoBehaviourSingleton<BlockGame_BoardManager> .Instance.levelIndex]) {
-			saveData.stars [MonoBehaviourSingleton<BlockGame_BoardManager> .Instance.levelIndex] = stars;
-		}
+		SetLevelStars (MonoBehaviourSingleton<BlockGame_BoardManager> .Instance.levelIndex, stars);
 		Save ();
-		CalculateLastCompletedMapLevel ();
 		MonoBehaviourSingleton<BlockGame_LevelScroll>.Instance.TintButtons ();
 		SetGameState (GameState.LevelComplete);
 	}

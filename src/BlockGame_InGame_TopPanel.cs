@@ -103,8 +103,8 @@ public class BlockGame_InGame_TopPanel : BlockGame_Menu_BasePopup {
         }
         totalGoals++;
       }
-      // Stops once more than numBlocks goals have been counted.
-      if (totalGoals > numBlocks) {
+      // Stops once numBlocks goals have been counted.
+      if (totalGoals >= numBlocks) {
         break;
       }
     }

@@ -322,7 +322,7 @@ public class BlockGame_Menu_BasePopup : MonoBehaviour
                     break;
                 case MenuAnimation.LeftToRight:
                     {
-                        animator.Play( "Menu_Exit_LeftToRight" );
+                        animator.Play( "Menu_Enter_LeftToRight" );
                     }
                     break;
             }

@@ -39,9 +39,7 @@ public class BlockGame_SpecialEffectsAnimation : MonoBehaviour {
         if (animating)
         {
             currentRuntime += Time.deltaTime;
-            // Moves from the world position but writes the local position, so the two agree only
-            // when the parent sits at the origin.
-            currentLocation = Vector2.MoveTowards(transform.position, targetLocation, speed * Time.deltaTime);
+            currentLocation = Vector2.MoveTowards(transform.localPosition, targetLocation, speed * Time.deltaTime);
             transform.localPosition = currentLocation;
             // A negative minRuntime at or below -1 keeps the effect running forever; it only stops
             // once it has reached the target and run longer than minRuntime.
