@@ -233,9 +233,7 @@ public class BlockGame_Block : MonoBehaviour
     {
         BlockGame_GameData gameData = MonoBehaviourSingleton<BlockGame_GameManager>.Instance.gameData;
         float childScale = gameData.gamePieces.widthHeightRatio;
-        // The comparison here is strictly greater than, while SetBlockType uses greater than or
-        // equal, so the type exactly at the element start index keeps the piece ratio.
-        if(GetBlockType() > MonoBehaviourSingleton<BlockGame_BoardManager>.Instance.GetElementStartIndex())
+        if(GetBlockType() >= MonoBehaviourSingleton<BlockGame_BoardManager>.Instance.GetElementStartIndex())
         {
             childScale = gameData.gameElements.widthHeightRatio;
         }

@@ -577,6 +577,24 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
     }
 
     /// <summary>
+    /// Puts the booster chosen in the bottom panel on a plain block and spends one; the panel goes
+    /// back to choosing. Any other cell leaves the choice as it is.
+    /// </summary>
+    public void PlaceBooster(int indexI, int indexJ)
+    {
+        if (blocks[indexI, indexJ].GetBlockType() == 0)
+        {
+            AddElementToBoard(indexI, indexJ, (int)placeBooster);
+            blocks[indexI, indexJ].SpawnElement();
+            MonoBehaviourSingleton<BlockGame_GameManager>.Instance.DecrementBooster((int)placeBooster);
+            bottomPanel.UpdateBoosterText();
+            bottomPanel.GoToBoosterSelection();
+            CalculateBoardChainSizes();
+            ShowPowerupHint();
+        }
+    }
+
+    /// <summary>
     /// Boosters are added after the normal start. Chain sizes and the hint are then recomputed,
     /// because DropBlocks already ran them on the board without boosters.
     /// </summary>
@@ -1037,7 +1055,12 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
                 Vector3 tap = blocksContainer.transform.InverseTransformPoint(Camera.main.ScreenToWorldPoint(Input.mousePosition));
                 int indexI = Mathf.FloorToInt((tap.x + gridBounds.x / 2f) / (gridBounds.y / blocksHigh));
                 int indexJ = blocksHigh - 1 - Mathf.FloorToInt((tap.y + gridBounds.y / 2f) / (gridBounds.y / blocksHigh));
-                if (IndicesInBoard(indexI, indexJ))
+                placeBooster = bottomPanel.GetBoosterType();
+                if (IndicesInBoard(indexI, indexJ) && placeBooster != BoosterType.None)
+                {
+                    PlaceBooster(indexI, indexJ);
+                }
+                else if (IndicesInBoard(indexI, indexJ))
                 {
                     DoPreMove(indexI, indexJ);
                     DoMove(indexI, indexJ);
@@ -1637,9 +1660,21 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
         }
     }
 
+    /// <summary>
+    /// Marks each powerup on the board that has a hint with its hint pattern.
+    /// </summary>
     public virtual void ShowPowerupHint()
     {
-
+        for (int i = 0; i < blocksWide; i++)
+        {
+            for (int j = 0; j < blocksHigh; j++)
+            {
+                if (blocks[i, j].GetBlockType() >= elementStartIndex && blocks[i, j].GetElementData().hintIndex > -1)
+                {
+                    blocks[i, j].SetBlockPowerupOrColorBlindHint(0, blocks[i, j].GetElementData().hintIndex);
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -1982,8 +2017,41 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
         }
     }
 
+    /// <summary>
+    /// The element loses a hit point and marks the cells of its pattern for removal, each in the
+    /// wave of its distance from the element, so the removal ripples outward. removeSize widens a
+    /// row, column or cross by that many lines on each side and is the reach of a square or
+    /// diamond. Cells already removed this move are left alone.
+    /// </summary>
     public virtual void ElementDoAction(int indexI, int indexJ, int removeCounter, bool combineElements)
     {
+        BlockGame_Block element = blocks[indexI, indexJ];
+        BlockGame_ElementData elementData = element.GetElementData();
+        int size = elementData.removeSize;
+        element.DecremenetHP();
+        for (int i = 0; i < blocksWide; i++)
+        {
+            for (int j = 0; j < blocksHigh; j++)
+            {
+                int di = Mathf.Abs(i - indexI);
+                int dj = Mathf.Abs(j - indexJ);
+                bool hit = di + dj == 0;
+                switch (elementData.removePattern)
+                {
+                    case ElementRemovalPattern.Row: hit |= dj <= size; break;
+                    case ElementRemovalPattern.Column: hit |= di <= size; break;
+                    case ElementRemovalPattern.Square: hit |= di <= size && dj <= size; break;
+                    case ElementRemovalPattern.Diamond: hit |= di + dj <= size; break;
+                    case ElementRemovalPattern.Cross: hit |= di <= size || dj <= size; break;
+                    case ElementRemovalPattern.Color: hit |= blocks[i, j].GetBlockType() == 0 && blocks[i, j].GetBlockColorIndex() == element.GetBlockColorIndex(); break;
+                    case ElementRemovalPattern.All: hit = true; break;
+                }
+                if (hit && blocks[i, j].GetBlockType() > -1 && !blocks[i, j].NeedsToBeMoved())
+                {
+                    MarkBlockForRemoval(i, j, removeCounter + Mathf.Max(di, dj));
+                }
+            }
+        }
     }
 
     /// <summary>
@@ -2000,13 +2068,21 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
 
     /// <summary>
     /// A plain block in a group of two or more marks the group for removal, rippling out from the
-    /// cell, and spends a move. A single block does nothing.
+    /// cell, and a tapped element acts; either spends a move. A single block does nothing.
     /// </summary>
     public virtual void DoMove(int indexI, int indexJ)
     {
-        if (blocks[indexI, indexJ].GetBlockType() == 0 && blockChainSize[indexI, indexJ] > 1)
+        bool tapElement = blocks[indexI, indexJ].GetBlockType() >= elementStartIndex && blocks[indexI, indexJ].GetElementData().trigger == ElementTrigger.Tap;
+        if ((blocks[indexI, indexJ].GetBlockType() == 0 && blockChainSize[indexI, indexJ] > 1) || tapElement)
         {
-            CountAndMarkBlockChain(indexI, indexJ, true);
+            if (tapElement)
+            {
+                ElementDoAction(indexI, indexJ, removeCounter, false);
+            }
+            else
+            {
+                CountAndMarkBlockChain(indexI, indexJ, true);
+            }
             DecrementMoves();
             SetBoardState(BoardState.VisuallyCombineBlocks);
         }

@@ -44,11 +44,10 @@ public class BlockGame_InGame_BottomPanelBooster : BlockGame_FrameAnimation {
   }
 
   /// <summary>
-  /// The frame count is the number of powerup entries, so each powerup's spriteIndices must have at
-  /// least that many entries.
+  /// The frame count is the number of sprites of this booster's powerup.
   /// </summary>
   public override int GetNumSprites() {
-    return MonoBehaviourSingleton<BlockGame_GameManager>.Instance.gameData.powerupData.Length;
+    return MonoBehaviourSingleton<BlockGame_GameManager>.Instance.gameData.powerupData[boosterIndex].spriteIndices.Length;
   }
   public override Sprite GetSprite(int spriteIndex) {
     BlockGame_GameData gd = MonoBehaviourSingleton<BlockGame_GameManager>.Instance.gameData;

@@ -178,10 +178,17 @@ namespace Host.Scenes
 			data.gamePieces.tintable = true;
 			data.gamePieces.colorIndices = new[] { new Vector3(0, 0, 5), new Vector3(1, 1, 5), new Vector3(2, 2, 5), new Vector3(3, 3, 5), new Vector3(4, 4, 5) };
 
-			// Four powerups, in BoosterType order; each animates through four sprites.
+			// Colour-blind patterns: one per colour, then one hint per powerup.
+			data.colorBlind = ScriptableObject.CreateInstance<BlockGame_ColorBlind>();
+			data.colorBlind.sprites = System.Array.ConvertAll(new[] { "red", "green", "blue", "yellow", "purple", "column hint", "row hint", "square hint", "colour hint" }, Blank);
+			data.colorBlind.scale = Vector2.one;
+			data.colorBlind.atlas = new Vector2(9, 1);
+
+			// Four powerups, in BoosterType order; each animates through two sprites.
 			data.gameElements = ScriptableObject.CreateInstance<BlockGame_GameElements>();
-			data.gameElements.sprites = new[] { Blank("column"), Blank("row"), Blank("square"), Blank("colour") };
+			data.gameElements.sprites = System.Array.ConvertAll(new[] { "column", "column 2", "row", "row 2", "square", "square 2", "colour", "colour 2" }, Blank);
 			data.gameElements.tintable = true;
+			data.gameElements.widthHeightRatio = 0.8f;
 			data.gameElements.elementColors = new[] { new Vector3(2, 5, 6), new Vector3(2, 5, 6), new Vector3(0, 3, 6), new Vector3(-2, 5, 6) };
 			data.gameElements.powerupAnimations = new[] { EffectTemplate() };
 			data.powerupData = new[]
@@ -210,7 +217,8 @@ namespace Host.Scenes
 			BlockGame_PowerupData powerup = ScriptableObject.CreateInstance<BlockGame_PowerupData>();
 			powerup.removePattern = pattern;
 			powerup.trigger = BlockGame_BoardManager.ElementTrigger.Tap;
-			powerup.spriteIndices = new[] { sprite, sprite, sprite, sprite };
+			powerup.spriteIndices = new[] { 2 * sprite, 2 * sprite + 1 };
+			powerup.hintIndex = 5 + sprite;
 			powerup.removeSize = size;
 			powerup.removeAnimationIndex = 0;
 			powerup.removeAnimationDirection = direction;

@@ -20,7 +20,7 @@ public class BlockGameTests : TestEnv
 		save.saveVersion = 1;
 		save.stars = stars;
 		save.scores = new int[stars.Length];
-		save.boosters = new int[4];
+		save.boosters = save.boosters ?? new int[4];
 		using (FileStream file = File.Create(SavePath)) new BinaryFormatter().Serialize(file, save);
 	}
 
@@ -374,6 +374,108 @@ public class BlockGameTests : TestEnv
 		Assert.Equal("5", Game.starCount.bodyText.text);
 		Assert.IsType<Match2_SaveData>(ReadSave());
 		Assert.Equal(new[] { 2, 3 }, ReadSave().stars);
+		Assert.Empty(Faults());
+	}
+
+	/// <summary>Level 11, where the boosters show, with the ten before it complete.</summary>
+	void StartLevel11(params int[] boosters)
+	{
+		WriteSave(new BlockGame_SaveData { boosters = boosters }, Enumerable.Repeat(1, 10).Concat(new int[20]).ToArray());
+		Host.Program.Load("BlockGame");
+		Engine.Frame();
+		ClickLevel(11);
+		StartLevel();
+	}
+
+	/// <summary>Chooses a booster, watches it a moment, and taps a plain block off the edges to place it.</summary>
+	static (int i, int j) PlaceBooster(int which)
+	{
+		Run("click Booster" + which);
+		Engine.Frames(20);
+		(int i, int j) cell = Enumerable.Range(1, 7).SelectMany(i => Enumerable.Range(1, 7).Select(j => (i, j))).First(c => Board.blocks[c.i, c.j].GetBlockType() == 0);
+		TapCell(cell.i, cell.j);
+		return cell;
+	}
+
+	static bool Hinted()
+	{
+		return Board.blocks.Cast<BlockGame_Block>().Where(b => b.GetBlockType() >= Board.GetElementStartIndex())
+			.All(b => b.GetSpriteRenderer().material.GetVector("_PatternAtlasTiles").x == b.GetElementData().hintIndex);
+	}
+
+	[Fact]
+	public void AChosenBoosterIsPlacedOnTheTappedBlockAndOneIsSpent()
+	{
+		StartLevel11(2, 0, 0, 0);
+		BlockGame_InGame_BottomPanel panel = Board.bottomPanel;
+		int moves = Board.movesLeft;
+		Run("click Booster1");
+		Assert.Equal(BlockGame_InGame_BottomPanel.BottomPanelState.BoosterSelection, panel.panelState);
+		var cell = PlaceBooster(0);
+		BlockGame_Block block = Board.blocks[cell.i, cell.j];
+		Assert.Equal(Board.GetElementStartIndex(), block.GetBlockType());
+		Assert.Equal(Game.gameData.gameElements.widthHeightRatio, block.blockObject.transform.localScale.x);
+		Assert.Equal(1, ReadSave().boosters[0]);
+		Assert.Equal("1", panel.boosterText[0].text);
+		Assert.Equal(BlockGame_InGame_BottomPanel.BottomPanelState.BoosterSelection, panel.panelState);
+		Assert.Equal(moves, Board.movesLeft);
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void ATappedElementRemovesItsPatternCountsItTowardTheGoalsAndPlaysItsEffect()
+	{
+		StartLevel11(0, 0, 1, 0);
+		var cell = PlaceBooster(2);
+		Settle();
+		int[] goals = Board.blocksGoal.ToArray();
+		int[] inSquare = new int[5];
+		for (int i = cell.i - 1; i <= cell.i + 1; i++)
+			for (int j = cell.j - 1; j <= cell.j + 1; j++)
+				if (Board.blocks[i, j].GetBlockType() == 0) inSquare[Board.blocks[i, j].GetBlockColorIndex()]++;
+		int moves = Board.movesLeft;
+		TapCell(cell.i, cell.j);
+		ObjectPool<BlockGame_SpecialEffectsAnimation> effects = Board.removeElementAnimationPools[0];
+		Func<int> playing = () => Enumerable.Range(0, effects.Size()).Count(k => effects.GetByIndex(k).used);
+		Engine.Frames(3);
+		Assert.Equal(12, playing());
+		Settle();
+		Assert.Equal(inSquare, Board.blocksRemoved);
+		Assert.Equal(goals.Select((g, c) => g > 0 ? Math.Max(g - inSquare[c], 0) : g), Board.blocksGoal);
+		Assert.Equal(moves - 1, Board.movesLeft);
+		Engine.Frames(60);
+		Assert.Equal(0, playing());
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void StartingWithBoostersPlacesThreeRandomOnes()
+	{
+		Host.Program.Load("BlockGame");
+		Engine.Frame();
+		Run("click PlayWithBoosters");
+		Assert.Equal(3, Board.blocks.Cast<BlockGame_Block>().Count(b => b.GetBlockType() >= Board.GetElementStartIndex()));
+		Assert.Equal(GameState.InGame, Game.GetGameState());
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void PowerupsShowTheirHintWhenAddedAndAgainWhenTheBoardSettles()
+	{
+		Host.Program.Load("BlockGame");
+		Engine.Frame();
+		Run("click PlayWithBoosters");
+		Assert.True(Hinted());
+		Settle();
+		// Groups under a powerup, so it falls.
+		for (int n = 0; n < 3; n++)
+		{
+			var under = Enumerable.Range(0, 81).Select(k => (i: k / 9, j: k % 9, size: Board.blockChainSize[k / 9, k % 9]))
+				.Where(c => Board.blocks[c.i, c.j].GetBlockType() == 0 && c.size > 1 && Enumerable.Range(0, c.j).Any(j => Board.blocks[c.i, j].GetBlockType() >= Board.GetElementStartIndex()))
+				.DefaultIfEmpty(Group(c => true)).First();
+			Tap(under);
+		}
+		Assert.True(Hinted());
 		Assert.Empty(Faults());
 	}
 }
