@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using GoogleMobileAds.Api;
 using Host;
@@ -11,12 +10,6 @@ using Xunit;
 
 public class FishingTests : TestEnv
 {
-	/// <summary>The ads SDK's events are static and outlive a scene; a fresh start of the app has none.</summary>
-	public FishingTests()
-	{
-		foreach (FieldInfo f in typeof(SELRETECAds).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => typeof(Delegate).IsAssignableFrom(f.FieldType))) f.SetValue(null, null);
-	}
-
 	static Fishing_BoardManager Board { get { return UnityEngine.Object.FindObjectOfType<Fishing_BoardManager>(); } }
 	static GameObject Panel(string name) { return Resources.FindObjectsOfTypeAll<GameObject>().Single(g => g.name == name); }
 	static string Text(string name) { return Panel(name).GetComponent<Text>().text; }
