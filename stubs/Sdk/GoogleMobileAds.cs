@@ -16,7 +16,6 @@ namespace GoogleMobileAds.Api
 	{
 		public class Builder
 		{
-			public Builder AddTestDevice(string deviceId) { return this; }
 			public AdRequest Build() { return new AdRequest(); }
 		}
 	}
@@ -27,7 +26,6 @@ namespace GoogleMobileAds.Api
 		public int Height { get; }
 		public AdSize(int width, int height) { Width = width; Height = height; }
 		public static readonly AdSize Banner = new AdSize(320, 50);
-		public static readonly AdSize SmartBanner = new AdSize(0, 50);
 	}
 
 	public enum AdPosition { Top, Bottom, TopLeft, TopRight, BottomLeft, BottomRight, Center }
@@ -52,7 +50,6 @@ namespace GoogleMobileAds.Api
 		public void LoadAd(AdRequest request) { Visible = true; Debug.Log("BannerView loaded and shown: " + AdUnitId); OnAdLoaded?.Invoke(this, EventArgs.Empty); }
 		public void Show() { Visible = true; Debug.Log("BannerView.Show"); }
 		public void Hide() { Visible = false; Debug.Log("BannerView.Hide"); }
-		public void Destroy() { Visible = false; }
 	}
 
 	public class InterstitialAd
@@ -72,7 +69,6 @@ namespace GoogleMobileAds.Api
 			OnAdOpening?.Invoke(this, EventArgs.Empty);
 			OnAdClosed?.Invoke(this, EventArgs.Empty);
 		}
-		public void Destroy() { loaded = false; }
 	}
 
 	public class RewardBasedVideoAd
@@ -103,7 +99,6 @@ namespace GoogleMobileAds.Common.Mediation.UnityAds
 {
 	public interface IUnityAdsClient
 	{
-		void SetGDPRConsentMetaData(bool consent);
 	}
 }
 
@@ -114,6 +109,5 @@ namespace GoogleMobileAds.Android.Mediation.UnityAds
 	public class UnityAdsClient : IUnityAdsClient
 	{
 		public static UnityAdsClient Instance { get; } = new UnityAdsClient();
-		public void SetGDPRConsentMetaData(bool consent) { Debug.Log("UnityAds GDPR consent: " + consent); }
 	}
 }

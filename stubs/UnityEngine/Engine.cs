@@ -1,5 +1,5 @@
 // Stand-in for Unity's player loop: scene load, the frame loop (one call, one frame of 1/60 s),
-// messages by reflection, coroutines, Invoke, Instantiate's hierarchy clone and end-of-frame Destroy.
+// messages by reflection, coroutines, Instantiate's hierarchy clone and end-of-frame Destroy.
 // Not a Unity API: host/ and the tests drive it through Engine.LoadScene, Frame and Reset.
 using System;
 using System.Collections;
@@ -15,9 +15,7 @@ namespace UnityEngine
 		internal static List<GameObject> gameObjects = new List<GameObject>();
 		internal static List<Object> assets = new List<Object>();
 		internal static List<Object> destroyQueue = new List<Object>();
-		internal static List<(float time, Object obj)> delayedDestroys = new List<(float, Object)>();
 		internal static List<Coroutine> coroutines = new List<Coroutine>();
-		internal static List<Invocation> invokes = new List<Invocation>();
 		internal static int nextOrder;
 		internal static int frame;
 		internal static bool loading;
@@ -25,12 +23,6 @@ namespace UnityEngine
 		/// <summary>Steps run at each fixed update (the physics stand-ins add theirs).</summary>
 		internal static List<Action<float>> fixedSteps = new List<Action<float>>();
 
-		internal class Invocation
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float due, repeat;
-		}
 
 		/// <summary>Builds a scene as Unity loads one: objects made in build get Awake/OnEnable after it, in creation order.</summary>
 		public static void LoadScene(Action build)
@@ -47,7 +39,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in gameObjects) { go.destroyed = true; foreach (Component c in go.components) c.destroyed = true; }
 			foreach (Object o in assets) o.destroyed = true;
-			gameObjects.Clear(); assets.Clear(); destroyQueue.Clear(); delayedDestroys.Clear(); coroutines.Clear(); invokes.Clear();
+			gameObjects.Clear(); assets.Clear(); destroyQueue.Clear(); coroutines.Clear();
 			frame = 0; fixedAccumulator = 0;
 			Time.Reset();
 			Input.Reset();
@@ -63,7 +55,7 @@ namespace UnityEngine
 
 		public static void Frames(int count) { for (int i = 0; i < count; i++) Frame(); }
 
-		/// <summary>Runs one frame: Start, fixed steps, Update, coroutines, Invoke, LateUpdate, end of frame, Destroy.</summary>
+		/// <summary>Runs one frame: Start, fixed steps, Update, coroutines, LateUpdate, end of frame, Destroy.</summary>
 		public static void Frame()
 		{
 			frame++;
@@ -78,16 +70,13 @@ namespace UnityEngine
 				{
 					ForEachBehaviour("FixedUpdate");
 					foreach (Action<float> step in fixedSteps.ToList()) step(Time.fixedDeltaTime);
-					ResumeCoroutines(c => c.waitingOn is WaitForFixedUpdate);
 				}
 				finally { Time.inFixedStep = false; }
 			}
 			ForEachBehaviour("Update");
-			ResumeCoroutines(c => !(c.waitingOn is WaitForEndOfFrame) && !(c.waitingOn is WaitForFixedUpdate));
-			RunInvokes();
+			ResumeCoroutines(c => !(c.waitingOn is WaitForEndOfFrame));
 			ForEachBehaviour("LateUpdate");
 			ResumeCoroutines(c => c.waitingOn is WaitForEndOfFrame);
-			foreach (var d in delayedDestroys.Where(d => d.time <= Time.time).ToList()) { delayedDestroys.Remove(d); Object.Destroy(d.obj); }
 			while (destroyQueue.Count > 0)
 			{
 				Object o = destroyQueue[0];
@@ -253,10 +242,10 @@ namespace UnityEngine
 				if (!c.destroyed) SendMessageTo(c, name, arg);
 		}
 
-		// ---- coroutines and Invoke ----
-		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName = null)
+		// ---- coroutines ----
+		internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
 		{
-			Coroutine c = new Coroutine { owner = owner, root = routine, methodName = methodName };
+			Coroutine c = new Coroutine { owner = owner };
 			if (routine == null) { c.done = true; return c; }
 			c.stack.Push(routine);
 			coroutines.Add(c);
@@ -313,19 +302,9 @@ namespace UnityEngine
 			}
 		}
 
-		static void RunInvokes()
-		{
-			foreach (Invocation i in invokes.ToList())
-			{
-				if (i.owner == null) { invokes.Remove(i); continue; }
-				if (i.due > Time.time + 1e-5f) continue;
-				if (i.repeat < 0) invokes.Remove(i); else i.due += Mathf.Max(i.repeat, FrameTime);
-				SendMessageTo(i.owner, i.method);
-			}
-		}
 
 		// ---- Instantiate ----
-		internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (!(original is GameObject) && !(original is Component))
@@ -344,7 +323,6 @@ namespace UnityEngine
 			foreach (KeyValuePair<Object, Object> pair in map.ToList())
 				if (pair.Key is Component oc) Serializer.CopyFields(oc, pair.Value, map);
 			Transform rt = root.transform;
-			if (parent != null) rt.SetParent(parent, worldSpace);
 			if (position.HasValue) rt.position = position.Value;
 			if (rotation.HasValue) rt.rotation = rotation.Value;
 			if (root.activeInHierarchy) Activate(root);

@@ -30,7 +30,6 @@ namespace UnityEngine.Events
 			catch (System.Reflection.TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); }
 		}
 		public void RemoveAllListeners() { runtime.Clear(); }
-		public int GetPersistentEventCount() { return persistent.Count; }
 
 		internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
 		{
@@ -45,7 +44,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) { runtime.Add(call); }
-		public void RemoveListener(UnityAction call) { runtime.Remove(call); }
 		public void Invoke() { InvokeAll(new object[0]); }
 	}
 
@@ -53,7 +51,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) { runtime.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { runtime.Remove(call); }
 		public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); }
 	}
 }
@@ -69,7 +66,6 @@ namespace UnityEditor.Events
 		public static void AddPersistentListener<T0>(UnityEvent<T0> unityEvent, UnityAction<T0> call) { unityEvent.persistent.Add((call, null)); }
 		public static void AddBoolPersistentListener(UnityEventBase unityEvent, UnityAction<bool> call, bool argument) { unityEvent.persistent.Add((call, new object[] { argument })); }
 		public static void AddIntPersistentListener(UnityEventBase unityEvent, UnityAction<int> call, int argument) { unityEvent.persistent.Add((call, new object[] { argument })); }
-		public static void AddStringPersistentListener(UnityEventBase unityEvent, UnityAction<string> call, string argument) { unityEvent.persistent.Add((call, new object[] { argument })); }
 		public static void AddFloatPersistentListener(UnityEventBase unityEvent, UnityAction<float> call, float argument) { unityEvent.persistent.Add((call, new object[] { argument })); }
 	}
 }

@@ -46,11 +46,9 @@ namespace UnityEngine.Networking
 		public string text { get { return Encoding.UTF8.GetString(data); } }
 	}
 	public class DownloadHandlerBuffer : DownloadHandler { }
-	public class UploadHandler { }
 
 	public class UnityWebRequestAsyncOperation : AsyncOperation
 	{
-		public UnityWebRequest webRequest { get; internal set; }
 	}
 
 	public class UnityWebRequest : IDisposable
@@ -69,10 +67,7 @@ namespace UnityEngine.Networking
 		public bool isNetworkError { get; private set; }
 		public bool isHttpError { get; private set; }
 		public long responseCode { get; private set; }
-		public float downloadProgress { get { return isDone ? 1f : 0f; } }
-		public int timeout { get; set; }
 		public DownloadHandler downloadHandler { get; set; } = new DownloadHandlerBuffer();
-		public UploadHandler uploadHandler { get; set; }
 
 		public static UnityWebRequest Get(string uri) { return new UnityWebRequest(uri); }
 		public static UnityWebRequest Post(string uri, WWWForm form)
@@ -122,10 +117,9 @@ namespace UnityEngine.Networking
 				if (string.IsNullOrEmpty(error)) error = "Cannot connect to destination host";
 			}
 			isDone = true;
-			return new UnityWebRequestAsyncOperation { webRequest = this, isDone = true };
+			return new UnityWebRequestAsyncOperation { isDone = true };
 		}
 		public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
-		public void Abort() { }
 		public void Dispose() { }
 	}
 }

@@ -52,7 +52,6 @@ namespace UnityEngine
 		public MainModule main { get { return new MainModule { s = settings }; } }
 		public ColorOverLifetimeModule colorOverLifetime { get { return new ColorOverLifetimeModule { s = settings }; } }
 		public bool isPlaying { get; private set; }
-		public bool isStopped { get { return !isPlaying; } }
 		/// <summary>Particles emitted since the last Clear.</summary>
 		public int particleCount { get; private set; }
 
@@ -61,7 +60,6 @@ namespace UnityEngine
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { isPlaying = false; }
 		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { isPlaying = false; if (stopBehavior == ParticleSystemStopBehavior.StopEmittingAndClear) particleCount = 0; }
-		public void Pause() { isPlaying = false; }
 		public void Clear() { particleCount = 0; }
 		public void Clear(bool withChildren) { particleCount = 0; }
 		public void Emit(int count) { particleCount += count; }

@@ -226,9 +226,6 @@ namespace UnityEngine
 		public Vector3 point { get; internal set; }
 		/// <summary>Points from the other collider toward this one.</summary>
 		public Vector3 normal { get; internal set; }
-		public Collider thisCollider { get; internal set; }
-		public Collider otherCollider { get; internal set; }
-		public float separation { get; internal set; }
 	}
 
 	/// <summary>What one side of a contact is told about the other: one contact at the middle of the overlap, its normal on the axis of least overlap.</summary>
@@ -241,7 +238,7 @@ namespace UnityEngine
 			int axis = overlap.x <= overlap.y && overlap.x <= overlap.z ? 0 : overlap.y <= overlap.z ? 1 : 2;
 			Vector3 normal = Vector3.zero;
 			normal[axis] = a.center[axis] >= b.center[axis] ? 1 : -1;
-			contacts = new[] { new ContactPoint { point = (min + max) * 0.5f, normal = normal, thisCollider = self, otherCollider = other, separation = -overlap[axis] } };
+			contacts = new[] { new ContactPoint { point = (min + max) * 0.5f, normal = normal } };
 			Rigidbody mine = self.attachedRigidbody;
 			relativeVelocity = (rigidbody != null ? rigidbody.velocity : Vector3.zero) - (mine != null ? mine.velocity : Vector3.zero);
 		}
@@ -252,7 +249,5 @@ namespace UnityEngine
 		/// <summary>The other's velocity less this one's.</summary>
 		public Vector3 relativeVelocity { get; }
 		public ContactPoint[] contacts { get; }
-		public int contactCount { get { return contacts.Length; } }
-		public ContactPoint GetContact(int index) { return contacts[index]; }
 	}
 }

@@ -8,7 +8,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
 	public sealed class Camera : Behaviour
 	{
@@ -16,16 +15,10 @@ namespace UnityEngine
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
 		public float nearClipPlane = 0.3f;
-		public float farClipPlane = 1000f;
 		public Color backgroundColor = Color.black;
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public RenderTexture targetTexture;
-		public int cullingMask = -1;
-		public float depth;
-		public Rect rect = new Rect(0, 0, 1, 1);
 
 		public static Camera main { get { GameObject go = GameObject.FindGameObjectWithTag("MainCamera"); return go != null ? go.GetComponent<Camera>() : null; } }
-		public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
 		public float aspect { get { return (float)pixelWidth / pixelHeight; } set { } }
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -44,7 +37,6 @@ namespace UnityEngine
 			return new Vector3(local.x / (hh * aspect) * 0.5f + 0.5f, local.y / hh * 0.5f + 0.5f, local.z);
 		}
 		public Vector3 ScreenToViewportPoint(Vector3 p) { return new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z); }
-		public Vector3 ViewportToScreenPoint(Vector3 p) { return new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z); }
 		public Vector3 ScreenToWorldPoint(Vector3 position) { return ViewportToWorldPoint(ScreenToViewportPoint(position)); }
 		public Vector3 ViewportToWorldPoint(Vector3 v)
 		{
@@ -70,9 +62,6 @@ namespace UnityEngine
 		public Material[] sharedMaterials = new Material[0];
 		public bool enabled = true;
 		public int sortingOrder;
-		public string sortingLayerName = "Default";
-		public int sortingLayerID;
-		public bool receiveShadows, shadowCastingModeOn;
 		[NonSerialized] MaterialPropertyBlock block;
 		/// <summary>As in Unity, reading material makes this renderer's own copy of the shared one.</summary>
 		public Material material
@@ -96,26 +85,13 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer { }
-	public sealed class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh; }
-	public sealed class Mesh : Object
-	{
-		public Vector3[] vertices = new Vector3[0];
-		public int[] triangles = new int[0];
-		public Vector2[] uv = new Vector2[0];
-		public Color[] colors = new Color[0];
-		public Bounds bounds;
-		public void RecalculateNormals() { }
-		public void RecalculateBounds() { }
-		public void Clear() { vertices = new Vector3[0]; triangles = new int[0]; uv = new Vector2[0]; }
-	}
 
 	public enum SpriteDrawMode { Simple, Sliced, Tiled }
 	public sealed class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
+		public bool flipX;
 		public SpriteDrawMode drawMode;
 		Vector2 sizeValue = Vector2.one;
 		public Vector2 size { get { return drawMode == SpriteDrawMode.Simple && sprite != null ? (Vector2)sprite.bounds.size : sizeValue; } set { sizeValue = value; } }
@@ -136,7 +112,6 @@ namespace UnityEngine
 	public sealed class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
-		public static int PropertyToID(string name) { return name.GetHashCode(); }
 	}
 
 	/// <summary>A material keeps the values it was given, by property name.</summary>
@@ -148,31 +123,17 @@ namespace UnityEngine
 		public Material(Material source) { shader = source?.shader; if (source != null) { values = new Dictionary<string, object>(source.values); name = source.name; } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetVector("_MainTex_ST_Offset"); } set { SetVector("_MainTex_ST_Offset", value); } }
-		public Vector2 mainTextureScale { get { return values.ContainsKey("_MainTex_ST_Scale") ? (Vector2)GetVector("_MainTex_ST_Scale") : Vector2.one; } set { SetVector("_MainTex_ST_Scale", value); } }
-		public int renderQueue { get; set; }
 		T Get<T>(string name) { return values.TryGetValue(name, out object v) && v is T t ? t : default; }
 		public void SetColor(string name, Color value) { values[name] = value; }
 		public Color GetColor(string name) { return values.TryGetValue(name, out object v) && v is Color c ? c : Color.white; }
 		public void SetFloat(string name, float value) { values[name] = value; }
 		public float GetFloat(string name) { return Get<float>(name); }
-		public void SetInt(string name, int value) { values[name] = (float)value; }
-		public int GetInt(string name) { return (int)Get<float>(name); }
 		public void SetVector(string name, Vector4 value) { values[name] = value; }
 		public Vector4 GetVector(string name) { return Get<Vector4>(name); }
 		public void SetTexture(string name, Texture value) { values[name] = value; }
 		public Texture GetTexture(string name) { return Get<Texture>(name); }
 		public void SetFloatArray(string name, float[] value) { values[name] = value.ToArray(); }
 		public void SetFloatArray(string name, List<float> value) { values[name] = value.ToArray(); }
-		public float[] GetFloatArray(string name) { return Get<float[]>(name); }
-		public void SetColorArray(string name, Color[] value) { values[name] = value.ToArray(); }
-		public void SetVectorArray(string name, Vector4[] value) { values[name] = value.ToArray(); }
-		public void SetTextureOffset(string name, Vector2 value) { values[name + "_ST_Offset"] = (Vector4)value; }
-		public void SetTextureScale(string name, Vector2 value) { values[name + "_ST_Scale"] = (Vector4)value; }
-		public bool HasProperty(string name) { return values.ContainsKey(name); }
-		public void EnableKeyword(string keyword) { values["keyword:" + keyword] = 1f; }
-		public void DisableKeyword(string keyword) { values.Remove("keyword:" + keyword); }
-		public void CopyPropertiesFromMaterial(Material m) { values = new Dictionary<string, object>(m.values); }
 	}
 
 	public sealed class MaterialPropertyBlock
@@ -180,7 +141,6 @@ namespace UnityEngine
 		internal Dictionary<string, object> values = new Dictionary<string, object>();
 		internal MaterialPropertyBlock Copy() { return new MaterialPropertyBlock { values = new Dictionary<string, object>(values) }; }
 		internal void CopyFrom(MaterialPropertyBlock other) { values = other == null ? new Dictionary<string, object>() : new Dictionary<string, object>(other.values); }
-		public bool isEmpty { get { return values.Count == 0; } }
 		public void Clear() { values.Clear(); }
 		public void SetColor(string name, Color value) { values[name] = value; }
 		public Color GetColor(string name) { return values.TryGetValue(name, out object v) && v is Color c ? c : default; }
@@ -192,17 +152,12 @@ namespace UnityEngine
 		public void SetFloatArray(string name, float[] value) { values[name] = value.ToArray(); }
 	}
 
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp, Mirror }
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; }
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; }
 	}
 
 	/// <summary>Keeps real pixels: one byte a pixel (Alpha8) or four (RGBA32, the default).</summary>
@@ -217,7 +172,6 @@ namespace UnityEngine
 			base.width = width; base.height = height; this.format = format;
 			data = new byte[width * height * Bpp];
 		}
-		public static Texture2D whiteTexture { get { Texture2D t = new Texture2D(4, 4); t.SetPixels(Enumerable.Repeat(Color.white, 16).ToArray()); return t; } }
 		public Color GetPixel(int x, int y)
 		{
 			x = Mathf.Clamp(x, 0, width - 1); y = Mathf.Clamp(y, 0, height - 1);
@@ -225,7 +179,6 @@ namespace UnityEngine
 			if (format == TextureFormat.Alpha8) return new Color(0, 0, 0, data[i] / 255f);
 			return new Color32(data[i], data[i + 1], data[i + 2], Bpp == 4 ? data[i + 3] : (byte)255);
 		}
-		public Color GetPixelBilinear(float u, float v) { return GetPixel((int)(u * width), (int)(v * height)); }
 		public void SetPixel(int x, int y, Color c)
 		{
 			if (x < 0 || y < 0 || x >= width || y >= height) return;
@@ -236,16 +189,12 @@ namespace UnityEngine
 			if (Bpp == 4) data[i + 3] = c32.a;
 		}
 		public Color[] GetPixels() { Color[] r = new Color[width * height]; for (int y = 0; y < height; y++) for (int x = 0; x < width; x++) r[y * width + x] = GetPixel(x, y); return r; }
-		public Color32[] GetPixels32() { return GetPixels().Select(c => (Color32)c).ToArray(); }
 		public void SetPixels(Color[] colors) { for (int i = 0; i < colors.Length && i < width * height; i++) SetPixel(i % width, i / width, colors[i]); }
 		public void SetPixels(int x, int y, int w, int h, Color[] colors) { for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, colors[j * w + i]); }
-		public void SetPixels32(Color32[] colors) { SetPixels(colors.Select(c => (Color)c).ToArray()); }
 		/// <summary>A copy of the pixel bytes, as Unity's byte[] form gives; LoadRawTextureData puts bytes back.</summary>
 		public byte[] GetRawTextureData() { return (byte[])data.Clone(); }
 		public void LoadRawTextureData(byte[] bytes) { Array.Copy(bytes, data, Math.Min(bytes.Length, data.Length)); }
 		public void Apply() { }
-		public void Apply(bool updateMipmaps) { }
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 		public bool Resize(int w, int h) { width = w; height = h; data = new byte[w * h * Bpp]; return true; }
 		/// <summary>Reads from the active RenderTexture (blank here: nothing is rendered).</summary>
 		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, false); }
@@ -266,8 +215,6 @@ namespace UnityEngine
 		internal Color Pixel(int x, int y) { return fill; }
 		public bool Create() { return true; }
 		public void Release() { }
-		public static RenderTexture GetTemporary(int width, int height, int depth = 0) { return new RenderTexture(width, height, depth); }
-		public static void ReleaseTemporary(RenderTexture temp) { }
 	}
 
 	public sealed class Sprite : Object
@@ -289,15 +236,11 @@ namespace UnityEngine
 
 	public sealed class Font : Object { public Font() { } public Font(string name) { this.name = name; } }
 
-	public class RuntimeAnimatorController : Object { }
-	public class AnimationClip : Object { public float length = 1f; }
 
 	/// <summary>Records what it was told (states played, parameters set); there are no clips.</summary>
 	public class Animator : Behaviour
 	{
-		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1f;
-		public bool applyRootMotion;
 		[NonSerialized] public List<string> played = new List<string>();
 		[NonSerialized] Dictionary<string, object> parameters = new Dictionary<string, object>();
 		public string currentState { get { return played.Count == 0 ? null : played[played.Count - 1]; } }
@@ -305,56 +248,21 @@ namespace UnityEngine
 		public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime) { played.Add(stateName); }
 		public void Play(int stateNameHash) { played.Add(stateNameHash.ToString()); }
-		public void CrossFade(string stateName, float transitionDuration) { played.Add(stateName); }
-		public void SetTrigger(string name) { parameters[name] = true; played.Add(name); }
-		public void ResetTrigger(string name) { parameters.Remove(name); }
-		public void SetBool(string name, bool value) { parameters[name] = value; }
-		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
 		public void SetFloat(string name, float value) { parameters[name] = value; }
 		public float GetFloat(string name) { return parameters.TryGetValue(name, out object v) && v is float f ? f : 0f; }
-		public void SetInteger(string name, int value) { parameters[name] = value; }
-		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
 		public void StopPlayback() { }
-		public void StartPlayback() { }
-		public void Rebind() { }
 		public void Update(float deltaTime) { }
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(currentState); }
-		public static int StringToHash(string name) { return name.GetHashCode(); }
 	}
 
-	public struct AnimatorStateInfo
-	{
-		string state;
-		internal AnimatorStateInfo(string state) { this.state = state; }
-		public bool IsName(string name) { return state == name; }
-		public float normalizedTime { get { return 1f; } }
-		public float length { get { return 1f; } }
-	}
-
-	public sealed class Animation : Behaviour
-	{
-		public AnimationClip clip;
-		public bool playAutomatically = true;
-		[NonSerialized] public List<string> played = new List<string>();
-		public bool isPlaying { get { return false; } }
-		public bool Play() { played.Add(clip != null ? clip.name : ""); return true; }
-		public bool Play(string animation) { played.Add(animation); return true; }
-		public void Stop() { }
-	}
 
 	public class LineRenderer : Renderer
 	{
 		public Vector3[] points = new Vector3[2];
 		public float startWidth = 1f, endWidth = 1f, widthMultiplier = 1f;
 		public Color startColor = Color.white, endColor = Color.white;
-		public bool useWorldSpace = true;
-		public int positionCount { get { return points.Length; } set { Vector3[] p = points; Array.Resize(ref p, value); points = p; } }
-		public int numPositions { get { return positionCount; } set { positionCount = value; } }
 		public void SetPosition(int index, Vector3 position) { points[index] = position; }
 		public Vector3 GetPosition(int index) { return points[index]; }
 		public void SetPositions(Vector3[] positions) { points = positions.ToArray(); }
-		public void SetVertexCount(int count) { positionCount = count; }
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
 		public void SetColors(Color start, Color end) { startColor = start; endColor = end; }
 	}
 
@@ -383,49 +291,9 @@ namespace UnityEngine
 		public GradientColorKey[] colorKeys = { new GradientColorKey(Color.white, 0), new GradientColorKey(Color.white, 1) };
 		public GradientAlphaKey[] alphaKeys = { new GradientAlphaKey(1, 0), new GradientAlphaKey(1, 1) };
 		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys) { this.colorKeys = colorKeys; this.alphaKeys = alphaKeys; }
-		public Color Evaluate(float time)
-		{
-			Color c = Key(colorKeys.Select(k => (k.time, (Vector4)k.color)).ToArray(), time);
-			float a = Key(alphaKeys.Select(k => (k.time, new Vector4(k.alpha, 0, 0, 0))).ToArray(), time).x;
-			return new Color(c.r, c.g, c.b, a);
-		}
-		static Vector4 Key((float time, Vector4 v)[] keys, float t)
-		{
-			if (keys.Length == 0) return Vector4.one;
-			keys = keys.OrderBy(k => k.time).ToArray();
-			if (t <= keys[0].time) return keys[0].v;
-			for (int i = 1; i < keys.Length; i++)
-				if (t <= keys[i].time)
-				{
-					float f = Mathf.InverseLerp(keys[i - 1].time, keys[i].time, t);
-					return keys[i - 1].v + (keys[i].v - keys[i - 1].v) * f;
-				}
-			return keys[keys.Length - 1].v;
-		}
 	}
 
-	[Serializable]
-	public struct Keyframe { public float time, value, inTangent, outTangent; public Keyframe(float time, float value) { this.time = time; this.value = value; inTangent = outTangent = 0; } }
 
-	[Serializable]
-	public class AnimationCurve
-	{
-		public Keyframe[] keys = new Keyframe[0];
-		public AnimationCurve() { }
-		public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-		public int length { get { return keys.Length; } }
-		public static AnimationCurve Linear(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
-		public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) { return new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1)); }
-		public float Evaluate(float time)
-		{
-			if (keys.Length == 0) return 0;
-			Keyframe[] k = keys.OrderBy(x => x.time).ToArray();
-			if (time <= k[0].time) return k[0].value;
-			for (int i = 1; i < k.Length; i++)
-				if (time <= k[i].time) return Mathf.Lerp(k[i - 1].value, k[i].value, Mathf.InverseLerp(k[i - 1].time, k[i].time, time));
-			return k[k.Length - 1].value;
-		}
-	}
 
 	public sealed class GUIStyleState { public Color textColor; }
 	public sealed class GUIStyle
