@@ -208,7 +208,7 @@ public class RushHour_GameBoard
     }
 
     /// <summary>
-    /// Keeps picking random pieces until one moves, then recurses. Each step counts against
+    /// Keeps picking random pieces until one on the board moves, then recurses. Each step counts against
     /// loopLimit, so a board is abandoned after 10000 tries. The recursion depth grows by one for
     /// every successful move.
     /// </summary>
