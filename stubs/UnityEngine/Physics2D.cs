@@ -29,7 +29,7 @@ namespace UnityEngine
 		{
 			foreach (WheelJoint2D joint in Engine.FindObjects(typeof(WheelJoint2D), false).Cast<WheelJoint2D>().ToList()) joint.Drive();
 			foreach (Rigidbody2D body in Engine.FindObjects(typeof(Rigidbody2D), false).Cast<Rigidbody2D>().ToList()) body.Integrate(dt);
-			List<Collider2D> colliders = Engine.FindObjects(typeof(Collider2D), false).Cast<Collider2D>().OrderBy(c => c.GetInstanceID()).ToList();
+			List<Collider2D> colliders = Engine.FindObjects(typeof(Collider2D), false).Cast<Collider2D>().Where(c => c.enabled).OrderBy(c => c.GetInstanceID()).ToList();
 			Dictionary<Collider2D, Rigidbody2D> bodies = colliders.ToDictionary(c => c, c => c.attachedRigidbody);
 			Dictionary<Collider2D, Bounds> boxes = colliders.ToDictionary(c => c, c => c.bounds);
 			Dictionary<(int, int), (Collider2D a, Collider2D b, bool trigger)> now = new Dictionary<(int, int), (Collider2D, Collider2D, bool)>();
