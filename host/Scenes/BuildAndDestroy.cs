@@ -12,15 +12,15 @@ namespace Host.Scenes
 {
 	public static class BuildAndDestroy
 	{
-		/// <summary>Pairs of (colour, count), two letters each from 'A', x fastest, then y, then z (8 x 16 x 8 cells; colour 7 is empty).</summary>
+		/// <summary>Pairs of (colour, count), two letters each from 'A', x fastest, then y, then z (8 x 8 x 8 cells; colour 23 is empty).</summary>
 		static readonly string[] Levels =
 		{
-			"ACBG",
-			"AAAIAFAIAAAIAFAIAAAIAFAI",
-			"AHJYAEAEAHAEAEAEAHAEAEAEAHAEAEAEAHDWAEAEAHAEAEAEAHAEAEAEAHAEAEAEAHDWAEAEAHAEAEAEAHAEAEAEAHAEAEAEAHDWAEAEAHAEAEAEAHAEAEAEAHAEAEAE",
-			"AHOVABACAHACAGACAHACABACAHACAGACAHACABACAHACAGACAHACABACAHACAGACAHACABACAHACAGACAHACABACAHACAGACAHDEABACAHACAGACAHACABACAHACAGACAHACABACAHACAGACAHACABACAHACAGACAHACABACAHACAGACAHACABACAHACAGAC",
-			"AHEZACAGAHESACAGAHADAEAEAHELACAGAHADAEAEAHAFAFACAHEEACAGAHADAEAEAHAFAFACAHEEACAGAHADAEAEAHELACAG",
-			"AAABADABAAABADABAAABADABAAABADACAAABADABAAABADABAAABADABAAACADABAAABADABAAABADABAAABADABAHEAADABAAABADABAAABADABAAABADABAAACADABAAABADABAAABADABAAABADACAAABADABAAABADABAAABADABAAABAHEAAAABADABAAABADABAAABADABAAABADACAAABADABAAABADABAAABADABAAACADABAAABADABAAABADABAAABADAB",
+			"ACBGAXSM",
+			"AAAIAFAIAAAIAFAIAAAIAFAIAXRW",
+			"AXFAAEAEAXAEAEAEAXAEAEAEAXAEAEAEAXBKAEAEAXAEAEAEAXAEAEAEAXAEAEAEAXBKAEAEAXAEAEAEAXAEAEAEAXAEAEAEAXBKAEAEAXAEAEAEAXAEAEAEAXAEAEAEAXGG",
+			"AXHLABACAXACAGACAXACABACAXACAGACAXACABACAXACAGACAXACABACAXACAGACAXACABACAXACAGACAXACABACAXACAGACAXASABACAXACAGACAXACABACAXACAGACAXACABACAXACAGACAXACABACAXACAGACAXACABACAXACAGACAXACABACAXACAGACAXIB",
+			"AXCNACAGAXCGACAGAXADAEAEAXBZACAGAXADAEAEAXAFAFACAXBSACAGAXADAEAEAXAFAFACAXBSACAGAXADAEAEAXBZACAGAXER",
+			"AAABADABAAABADABAAABADABAAABADACAAABADABAAABADABAAABADABAAACADABAAABADABAAABADABAAABADABAXBOADABAAABADABAAABADABAAABADABAAACADABAAABADABAAABADABAAABADACAAABADABAAABADABAAABADABAAABAXBOAAABADABAAABADABAAABADABAAABADACAAABADABAAABADABAAABADABAAACADABAAABADABAAABADABAAABADABAXNW",
 		};
 
 		static GameObject World(string name, Transform parent, Vector3 position)
@@ -100,7 +100,10 @@ namespace Host.Scenes
 			data.floorAnimations = new[] { "floor still", "floor turn" };
 			data.obstacleStartIndex = 1;
 			data.levelDifficulty = new[] { new BuildAndDestroy_LevelDifficulty { floorAnimationIndex = 1 } };
-			data.colors = new[] { Color.red, new Color(1, 0.5f, 0), Color.blue, Color.white, Color.green, Color.yellow, Color.magenta, Color.clear };
+			data.gridHeight = 8;
+			data.colors = new[] { Color.red, new Color(1, 0.5f, 0), Color.blue, Color.white, Color.green, Color.yellow, Color.magenta, Color.cyan,
+				Color.gray, Color.black, new Color(0.5f, 0, 0), new Color(0, 0.5f, 0), new Color(0, 0, 0.5f), new Color(0.5f, 0.5f, 0), new Color(0.5f, 0, 0.5f), new Color(0, 0.5f, 0.5f),
+				new Color(1, 0.5f, 0.5f), new Color(0.5f, 1, 0.5f), new Color(0.5f, 0.5f, 1), new Color(1, 1, 0.5f), new Color(1, 0.5f, 1), new Color(0.5f, 1, 1), new Color(0.6f, 0.4f, 0.2f), Color.clear };
 			data.palleteiconPrefab = paletteIcon;
 			data.boardCompletionPercent = 0.7f;
 			SharedRoots.Localization(out data.commonLocalizationData, out data.localizationData);
@@ -159,6 +162,7 @@ namespace Host.Scenes
 			hud.megaBallText = SceneKit.Label("MegaBallText", hud.transform, "MEGA BALL!");
 			hud.tapToShootText = SceneKit.Label("TapToShoot", hud.transform, "TAP TO SHOOT");
 			board.ballsText = SceneKit.Label("BallsText", hud.transform);
+			SceneKit.Button("InGameQuit", hud.transform, board.QuitGame, false);
 			board.gameOverCounterText = SceneKit.Label("GameOverCounter", ui);
 
 			GameObject gameOver = SceneKit.Node("GameOver", ui);
@@ -212,9 +216,9 @@ namespace Host.Scenes
 			palette.buildManager = build;
 			palette.paletteButtonPrefab = paletteButton;
 			palette.paletteButtonContainer = palette.gameObject;
-			palette.paletteWidth = 4;
-			palette.paletteHeight = 2;
-			palette.topLeftButtonPosition = new Vector4(-300, 100, 200, 200);
+			palette.paletteWidth = 6;
+			palette.paletteHeight = 4;
+			palette.topLeftButtonPosition = new Vector4(-300, 180, 120, 120);
 
 			GameObject bar = SceneKit.Node("PaletteBar", buildUI);
 			bar.GetComponent<RectTransform>().sizeDelta = new Vector2(1080, 200);
