@@ -3,9 +3,12 @@
 // manager in the Start order the game needs, the menus, and the prefabs: the car with two guns,
 // the floor tiles ("empty", "start", "goal", obstacle tiles "left" and "right", "mosaic" with two
 // BroomSweeper mosaic floors), the mosaic pixel and the bullet.
+// BallDribbleBall is the same scene in its ball form: a ball (tag "Ball") rests ahead of the car and
+// the progress bar follows it.
 // The physics stand-in has no contact response, so bodies have gravity off except the bullets (they
 // drop away and return to the pool), and bullets are tagged "Obstacle": a pixel they hit shrinks,
 // where in Unity their push would have knocked it away.
+using UnityEditor.Events;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,7 +16,9 @@ namespace Host.Scenes
 {
 	public static class BallDribble
 	{
-		public static void Build()
+		public static void Build() { Build(false); }
+
+		internal static void Build(bool ball)
 		{
 			// Perspective, behind and above the car, looking 50 degrees down; the board places it.
 			Camera camera = SceneKit.MainCamera(Vector3.zero, false);
@@ -67,6 +72,18 @@ namespace Host.Scenes
 			board.player = player;
 			board.floorManager = floors;
 			manager.boardManager = player.boardManager = floors.boardManager = board;
+			// The start tile ends the goal's invincibility when it is laid, 1.5 tiles ahead of the car and past the
+			// goal; its removal, 3.5 tiles behind the car, would come after the new level's first obstacles.
+			UnityEventTools.AddPersistentListener(data.floorObjects[1].floorPrefab.FloorPlacedEvent, board.LevelStartTrigger);
+			if (ball)
+			{
+				board.ballStartPosition = new Vector3(0, 0.3f, 4);
+				data.ball = Child("Ball", prefabs.transform).AddComponent<BallDribble_Ball>();
+				data.ball.tag = "Ball";
+				Body<SphereCollider>(data.ball.gameObject, false);
+				data.ball.rb = data.ball.GetComponent<Rigidbody>();
+				data.progressType = BallDribble_GameData.ProgressType.Ball;
+			}
 
 			Transform ui = roots.canvas;
 			manager.mainMenuUI = SceneKit.Node("MainMenu", ui);
@@ -225,5 +242,10 @@ namespace Host.Scenes
 			}
 			return tile;
 		}
+	}
+
+	public static class BallDribbleBall
+	{
+		public static void Build() { BallDribble.Build(true); }
 	}
 }

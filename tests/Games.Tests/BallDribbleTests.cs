@@ -16,10 +16,10 @@ public class BallDribbleTests : TestEnv
 	static string Text(string name) { return Panel(name).GetComponent<UnityEngine.UI.Text>().text; }
 
 	/// <summary>Starts the app (from a saved level when one is given) and runs to the main menu.</summary>
-	void Open(int level = 0)
+	void Open(int level = 0, string scene = "BallDribble")
 	{
 		if (level > 0) File.WriteAllText(Path.Combine(saveDir, "BallDribble1.dat"), "{\"currentLevelIndex\":" + level + "}");
-		Program.Load("BallDribble");
+		Program.Load(scene);
 		Engine.Frames(70);
 	}
 
@@ -107,6 +107,18 @@ public class BallDribbleTests : TestEnv
 		}
 	}
 
+	[Fact]
+	public void AfterAGoalTheNextLevelsObstaclesCrashTheCarAgain()
+	{
+		Play(2);
+		Until(() => Board.currentLevelIndex == 3);
+		Assert.True(Board.playerInvincible);
+		SteerRight();
+		Until(() => Manager.gameState == BallDribble_GameManager.GameState.GameOver);
+		Assert.Equal("CRASHED", Text("GameOverMessage"));
+		Assert.Empty(Faults());
+	}
+
 	[Theory]
 	[InlineData("crash", 0, "CRASHED")]
 	[InlineData("fall", 0, "LOST")]
@@ -157,6 +169,33 @@ public class BallDribbleTests : TestEnv
 			Commands.Run("click Menu");
 			Assert.Single(log, "CommonCapsule.ShowInterstitial()");
 			Assert.False(Panel("RateUs").activeSelf);
+			Assert.Empty(Faults());
+		}
+	}
+
+	[Fact]
+	public void TheBallFormSpawnsTheBallTheProgressFollowsItAndTheBallLeftBehindEndsTheRun()
+	{
+		using (Stubs.WebStandIn web = Web(Path.Combine(saveDir, "web")))
+		{
+			Open(0, "BallDribbleBall");
+			BallDribble_Ball ball = Board.ball;
+			Assert.Equal(Board.ballStartPosition, ball.transform.localPosition);
+			Commands.Run("click Start");
+			float before = Board.progressImage.material.GetFloat("_Progress");
+			// The push the car would give it in Unity: twice the car's speed, so the bar outruns the car.
+			ball.rb.velocity = new Vector3(0, 0, 12);
+			Engine.Frames(15);
+			Assert.True(Board.progressImage.material.GetFloat("_Progress") > before + 0.1f);
+			ball.rb.velocity = Vector3.zero;
+			Until(() => Manager.gameState == BallDribble_GameManager.GameState.GameOver);
+			Assert.Equal("LOST", Text("GameOverMessage"));
+			Assert.Contains(web.Posts(), p => p.EndsWith("LevelIndex=0&LevelStatus=-1"));
+			Assert.NotEqual(Board.ballStartPosition, ball.transform.localPosition);
+			Commands.Run("click Reward");
+			Commands.Run("click Continue");
+			Assert.Equal(Board.ballStartPosition, ball.transform.localPosition);
+			Assert.Equal(BallDribble_BoardManager.BoardState.Playing, Board.boardState);
 			Assert.Empty(Faults());
 		}
 	}
