@@ -2021,13 +2021,14 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
     /// The element loses a hit point and marks the cells of its pattern for removal, each in the
     /// wave of its distance from the element, so the removal ripples outward. removeSize widens a
     /// row, column or cross by that many lines on each side and is the reach of a square or
-    /// diamond. Cells already removed this move are left alone.
+    /// diamond; combined with other elements, it reaches one further. Cells already removed this
+    /// move are left alone.
     /// </summary>
     public virtual void ElementDoAction(int indexI, int indexJ, int removeCounter, bool combineElements)
     {
         BlockGame_Block element = blocks[indexI, indexJ];
         BlockGame_ElementData elementData = element.GetElementData();
-        int size = elementData.removeSize;
+        int size = elementData.removeSize + (combineElements ? 1 : 0);
         element.DecremenetHP();
         for (int i = 0; i < blocksWide; i++)
         {
@@ -2055,6 +2056,53 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
     }
 
     /// <summary>
+    /// Combines the tapped element with the elements touching it (four neighbours, chained): they
+    /// move into the tapped cell and go without acting, and the one with the highest comboPriority
+    /// (the tapped one on a tie) takes the tapped cell to act there. Returns whether any combined.
+    /// A colour element combined with another kind puts that kind on every block of its colour
+    /// (ElementOnColor): each is marked to spawn in the wave of its distance from the cell, and
+    /// fires once spawned.
+    /// </summary>
+    public bool CombineElements(int indexI, int indexJ)
+    {
+        List<BlockGame_Block> combo = new List<BlockGame_Block> { blocks[indexI, indexJ] };
+        for (int n = 0; n < combo.Count; n++)
+        {
+            for (int d = 0; d < 4; d++)
+            {
+                int i = (int)combo[n].indices.x + (d == 0 ? 1 : d == 1 ? -1 : 0);
+                int j = (int)combo[n].indices.y + (d == 2 ? 1 : d == 3 ? -1 : 0);
+                if (IndicesInBoard(i, j) && blocks[i, j].GetBlockType() >= elementStartIndex && !combo.Contains(blocks[i, j]))
+                {
+                    combo.Add(blocks[i, j]);
+                    blocks[i, j].SetHP(0);
+                    MarkBlockForRemoval(i, j, removeCounter);
+                    CombineBlockAnimation(i, j, indexI, indexJ);
+                }
+            }
+        }
+
+        BlockGame_Block best = combo.OrderByDescending(b => b.GetElementData().comboPriority).First();
+        BlockGame_Block other = combo.Where(b => b.GetBlockType() != best.GetBlockType()).OrderByDescending(b => b.GetElementData().comboPriority).FirstOrDefault();
+        if (best.GetElementData().removePattern == ElementRemovalPattern.Color && other != null)
+        {
+            for (int i = 0; i < blocksWide; i++)
+            {
+                for (int j = 0; j < blocksHigh; j++)
+                {
+                    if (blocks[i, j].GetBlockType() == 0 && blocks[i, j].GetBlockColorIndex() == best.GetBlockColorIndex())
+                    {
+                        blocks[i, j].SetElementSpawnType(other.GetBlockType());
+                        blocks[i, j].MarkForElementSpawn(Mathf.Max(Mathf.Abs(i - indexI), Mathf.Abs(j - indexJ)), false);
+                    }
+                }
+            }
+        }
+        blocks[indexI, indexJ].SetBlockType(best.GetBlockType(), best.GetBlockColorIndex());
+        return combo.Count > 1;
+    }
+
+    /// <summary>
     /// Readies a move on the cell: it becomes the selected cell, the move's removal count starts at
     /// zero and group sizes are brought up to date.
     /// </summary>
@@ -2068,7 +2116,11 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
 
     /// <summary>
     /// A plain block in a group of two or more marks the group for removal, rippling out from the
-    /// cell, and a tapped element acts; either spends a move. A single block does nothing.
+    /// cell, and a tapped element acts, combined with the elements touching it; either spends a
+    /// move. A single block does nothing. A group of minBlocksForPowerupSpawn or more leaves a
+    /// powerup on the tapped cell, by size in steps of two as the start hints name them at the
+    /// default of 5: 5-6 a row, or a column when the group spans more rows than columns; 7-8
+    /// Remove3x3; 9 or more RemoveAllColor.
     /// </summary>
     public virtual void DoMove(int indexI, int indexJ)
     {
@@ -2077,11 +2129,18 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
         {
             if (tapElement)
             {
-                ElementDoAction(indexI, indexJ, removeCounter, false);
+                ElementDoAction(indexI, indexJ, removeCounter, CombineElements(indexI, indexJ));
             }
             else
             {
-                CountAndMarkBlockChain(indexI, indexJ, true);
+                int overMin = CountAndMarkBlockChain(indexI, indexJ, true) - MonoBehaviourSingleton<BlockGame_GameManager>.Instance.gameData.minBlocksForPowerupSpawn;
+                if (overMin >= 0)
+                {
+                    // aStar still holds the group just filled: its cells are above 0.
+                    int wide = Enumerable.Range(0, blocksWide).Count(i => Enumerable.Range(0, blocksHigh).Any(j => aStar[i, j] > 0));
+                    int high = Enumerable.Range(0, blocksHigh).Count(j => Enumerable.Range(0, blocksWide).Any(i => aStar[i, j] > 0));
+                    AddElementToBoard(indexI, indexJ, (int)(overMin < 2 ? (high > wide ? BoosterType.RemoveColumn : BoosterType.RemoveRow) : overMin < 4 ? BoosterType.Remove3x3 : BoosterType.RemoveAllColor));
+                }
             }
             DecrementMoves();
             SetBoardState(BoardState.VisuallyCombineBlocks);

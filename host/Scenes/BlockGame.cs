@@ -184,7 +184,8 @@ namespace Host.Scenes
 			data.colorBlind.scale = Vector2.one;
 			data.colorBlind.atlas = new Vector2(9, 1);
 
-			// Four powerups, in BoosterType order; each animates through two sprites.
+			// Four powerups, in BoosterType order; each animates through two sprites. Combined, the
+			// square outranks a row or column and the colour outranks all.
 			data.gameElements = ScriptableObject.CreateInstance<BlockGame_GameElements>();
 			data.gameElements.sprites = System.Array.ConvertAll(new[] { "column", "column 2", "row", "row 2", "square", "square 2", "colour", "colour 2" }, Blank);
 			data.gameElements.tintable = true;
@@ -193,10 +194,10 @@ namespace Host.Scenes
 			data.gameElements.powerupAnimations = new[] { EffectTemplate() };
 			data.powerupData = new[]
 			{
-				Powerup(BlockGame_BoardManager.ElementRemovalPattern.Column, 0, 0, BlockGame_ElementData.RemoveAnimationDirection.UpDown),
-				Powerup(BlockGame_BoardManager.ElementRemovalPattern.Row, 1, 0, BlockGame_ElementData.RemoveAnimationDirection.LeftRight),
-				Powerup(BlockGame_BoardManager.ElementRemovalPattern.Square, 2, 1, BlockGame_ElementData.RemoveAnimationDirection.Cross),
-				Powerup(BlockGame_BoardManager.ElementRemovalPattern.Color, 3, 0, BlockGame_ElementData.RemoveAnimationDirection.None),
+				Powerup(BlockGame_BoardManager.ElementRemovalPattern.Column, 0, 0, 0, BlockGame_ElementData.RemoveAnimationDirection.UpDown),
+				Powerup(BlockGame_BoardManager.ElementRemovalPattern.Row, 1, 0, 0, BlockGame_ElementData.RemoveAnimationDirection.LeftRight),
+				Powerup(BlockGame_BoardManager.ElementRemovalPattern.Square, 2, 1, 1, BlockGame_ElementData.RemoveAnimationDirection.Cross),
+				Powerup(BlockGame_BoardManager.ElementRemovalPattern.Color, 3, 0, 2, BlockGame_ElementData.RemoveAnimationDirection.None),
 			};
 
 			data.UIData = ScriptableObject.CreateInstance<BlockGame_UIData>();
@@ -212,7 +213,7 @@ namespace Host.Scenes
 			return data;
 		}
 
-		static BlockGame_ElementData Powerup(BlockGame_BoardManager.ElementRemovalPattern pattern, int sprite, int size, BlockGame_ElementData.RemoveAnimationDirection direction)
+		static BlockGame_ElementData Powerup(BlockGame_BoardManager.ElementRemovalPattern pattern, int sprite, int size, int comboPriority, BlockGame_ElementData.RemoveAnimationDirection direction)
 		{
 			BlockGame_PowerupData powerup = ScriptableObject.CreateInstance<BlockGame_PowerupData>();
 			powerup.removePattern = pattern;
@@ -220,6 +221,7 @@ namespace Host.Scenes
 			powerup.spriteIndices = new[] { 2 * sprite, 2 * sprite + 1 };
 			powerup.hintIndex = 5 + sprite;
 			powerup.removeSize = size;
+			powerup.comboPriority = comboPriority;
 			powerup.removeAnimationIndex = 0;
 			powerup.removeAnimationDirection = direction;
 			return powerup;

@@ -478,4 +478,79 @@ public class BlockGameTests : TestEnv
 		Assert.True(Hinted());
 		Assert.Empty(Faults());
 	}
+
+	/// <summary>Paints the plain blocks: the group's cells colour 0, the rest a checker of 1 and 2 that joins no group.</summary>
+	static void Paint(Func<int, int, bool> group)
+	{
+		foreach (BlockGame_Block b in Board.blocks)
+			if (b.GetBlockType() == 0) b.SetBlockType(0, group((int)b.indices.x, (int)b.indices.y) ? 0 : 1 + (int)(b.indices.x + b.indices.y) % 2);
+	}
+
+	static int PlainIn(params int[] rows)
+	{
+		return Board.blocks.Cast<BlockGame_Block>().Count(b => b.GetBlockType() == 0 && rows.Contains((int)b.indices.y));
+	}
+
+	[Fact]
+	public void AGroupOfFiveOrMoreLeavesThePowerupItsSizeNamesOnTheTappedCellAndThatPowerupActsByItsPattern()
+	{
+		Host.Program.Load("BlockGame");
+		Engine.Frame();
+		StartLevel();
+		// Level 1 holds rows 1-5 and 7-8; each group is tapped in its lowest row, so its powerup stays there.
+		var groups = new (Func<int, int, bool> cells, int size, int i, int j, BlockGame_BoardManager.BoosterType powerup)[]
+		{
+			((i, j) => j == 8 && i < 4, 4, 0, 8, BlockGame_BoardManager.BoosterType.None),
+			((i, j) => j == 7 && i < 5, 5, 0, 7, BlockGame_BoardManager.BoosterType.RemoveRow),
+			((i, j) => i == 6 && j > 0 && j < 6 || i == 5 && j == 5, 6, 6, 5, BlockGame_BoardManager.BoosterType.RemoveColumn),
+			((i, j) => j == 5 && i < 4 || j == 4 && i < 3, 7, 0, 5, BlockGame_BoardManager.BoosterType.Remove3x3),
+			((i, j) => j == 2 && i < 5 || j == 1 && i < 4, 9, 0, 2, BlockGame_BoardManager.BoosterType.RemoveAllColor),
+		};
+		foreach (var g in groups)
+		{
+			Paint(g.cells);
+			int goal = Board.blocksGoal[0], removed = Board.blocksRemoved[0];
+			Tap((g.i, g.j, g.size));
+			Assert.Equal(g.powerup == BlockGame_BoardManager.BoosterType.None ? 0 : Board.GetElementStartIndex() + (int)g.powerup, Board.blocks[g.i, g.j].GetBlockType());
+			Assert.Equal(removed + g.size, Board.blocksRemoved[0]);
+			Assert.Equal(Math.Max(goal - g.size, 0), Board.blocksGoal[0]);
+		}
+
+		int row = PlainIn(7), total = Board.blocksRemoved.Sum();
+		Tap((0, 7, 1));
+		Assert.Equal(total + row, Board.blocksRemoved.Sum());
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void TouchingPowerupsActAsOneBiggerAndAColourOnePutsTheOtherKindOnEveryBlockOfItsColour()
+	{
+		Host.Program.Load("BlockGame");
+		Engine.Frame();
+		Game.levelSet.levels[0].goals[0] = 99;
+		Run("click StartBack");
+		ClickLevel(1);
+		StartLevel();
+		// Two rows side by side: the tapped one clears the rows either side of its own too.
+		Paint((i, j) => j == 4 && i < 5);
+		Tap((0, 4, 5));
+		Paint((i, j) => j == 4 && i > 0 && i < 6);
+		Tap((1, 4, 5));
+		int total = Board.blocksRemoved.Sum(), rows = PlainIn(3, 4, 5);
+		Tap((0, 4, 1));
+		Assert.Equal(total + rows, Board.blocksRemoved.Sum());
+
+		// A colour powerup (of colour 0) beside a row: a row fires on each block of colour 0.
+		Paint((i, j) => j == 2 && i < 5 || j == 1 && i < 4);
+		Tap((0, 2, 9));
+		Paint((i, j) => j == 2 && i > 0 && i < 6);
+		Tap((1, 2, 5));
+		Paint((i, j) => i == 3 && j == 8 || i == 6 && j == 4);
+		total = Board.blocksRemoved.Sum();
+		rows = PlainIn(4, 8);
+		Tap((1, 2, 1));
+		Assert.Equal(total + rows, Board.blocksRemoved.Sum());
+		Assert.DoesNotContain(Board.blocks.Cast<BlockGame_Block>(), b => b.GetBlockType() >= Board.GetElementStartIndex());
+		Assert.Empty(Faults());
+	}
 }
