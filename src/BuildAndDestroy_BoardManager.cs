@@ -1119,6 +1119,7 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 			);										
 		currentLevelProgress = 0;
 		SetNumBalls(0);
+		numShotsFired = 0;
 		GoToMainMenu();		
 		LoadLevel(BuildAndDestroy_BoardManager.BoardState.MainMenu, true);
 		moveFloorAnimator.Play("board new");		

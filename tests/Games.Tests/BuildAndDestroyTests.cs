@@ -221,6 +221,26 @@ public class BuildAndDestroyTests : TestEnv
 	}
 
 	[Fact]
+	public void AfterAQuitTheNextBoardStaysWholeUntilItsFirstShotAndItsQuitPostsNoShots()
+	{
+		using (Stubs.WebStandIn web = Web(Path.Combine(saveDir, "web")))
+		{
+			Start();
+			Commands.Run("click Play");
+			ShootAt(CubeAt(4, 1, 0));
+			Engine.Frames(30);
+			Commands.Run("click InGameQuit");
+			Engine.Frames(120);
+			Commands.Run("click Play");
+			Engine.Frames(60);
+			Assert.Equal(48, Active().Count(c => !c.moved));
+			Commands.Run("click InGameQuit");
+			Engine.Frames(30);
+			Assert.Contains(web.Posts(), p => p.Contains("&LevelIndex=1&NumShots=0&Status=0"));
+		}
+	}
+
+	[Fact]
 	public void BuildPaintsNeighbourCellsErasesOrbitsAndClearsAfterConfirmation()
 	{
 		Start();
