@@ -359,7 +359,7 @@ public class BouncyBall_BoardManager : MonoBehaviour
                     currentBurst = Random.Range(1, maxInBurst);
                 else
                     currentBurst = 1;
-                burstCounter++;
+                burstCounter = 0;
             }
 
             fireDelay = (currentBurst == 1) ? singleFireDelay : burstFireDelay;
@@ -471,7 +471,7 @@ public class BouncyBall_BoardManager : MonoBehaviour
             for (int i = 0; i < powerups.Length; i++)
             {
                 currentWeight += powerups[i].powerupData.lowBallCountWeight;
-                if (currentWeight >= rand)
+                if (currentWeight > rand)
                 {
                     selectedIndex = i;
                     break;

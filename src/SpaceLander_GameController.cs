@@ -54,9 +54,8 @@ public class SpaceLander_GameController : MonoBehaviourSingleton<SpaceLander_Gam
         Vector3 pos                 = startPlanetPosition;
         for(int i = 0; i < numPlanets; i++)
         {
-            // Random.value can return 1.0, which would make type equal to Length and index past
-            // the end.
-            int type                            = (int)Mathf.Floor(Random.value * planetPrefabs.Length);
+            // Random.Range with ints excludes the max, so type stays below Length.
+            int type                            = Random.Range(0, planetPrefabs.Length);
 
             planets[i]                          = Instantiate<SpaceLander_Planet>(planetPrefabs[type]);
             planets[i].transform.SetParent(planetContainer.transform);

@@ -118,7 +118,7 @@ public class SpaceLander_Lander : MonoBehaviour
         cameraPos.y = goldCubePos.y;
         playerCamera.transform.position = cameraPos;
 
-        debugGravity = Physics.gravity;
+        debugGravity = Physics2D.gravity * rb.gravityScale;
         debugRBVelocity = rb.velocity;
         debugRBAngularVelocity = rb.angularVelocity;
     }

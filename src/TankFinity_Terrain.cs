@@ -120,6 +120,7 @@ public class TankFinity_Terrain : MonoBehaviour
         int numFloors = (int)Mathf.Floor((float)textureWidth / (float)numTerrainDivisions);
         // Flat floors floorSize wide are centred on the tank and castle columns. Each centre must
         // be at least floorSize / 2 from either edge.
+        floors.Clear();
         floors.Add((AddFloor(terrainHeight, tankX, leftHeight)));
         floors.Add(AddFloor(terrainHeight, castleX, rightHeight));
         // make a gentle sloop so we don't get a hard drop

@@ -63,9 +63,10 @@ public class Test3D_BoardManager : MonoBehaviour
         velocity = velocity * forceMultiplier;
         float distance = velocity.magnitude;
         Vector3 lerp = velocity - ballRB.velocity;
-        // VelocityChange applies the difference directly, ignoring mass. Because the desired y is
-        // 0, it also cancels any vertical velocity.
-        ballRB.AddForce(lerp, ForceMode.VelocityChange);
+        // The difference goes straight into the velocity, ignoring mass, so frames that run
+        // between two physics steps do not queue it again. Because the desired y is 0, it also
+        // cancels any vertical velocity.
+        ballRB.velocity += lerp;
     }
 
     // Just checking if there is a collider under the mouse to make sure the mouse is actually over the floor and not just somewhere random.

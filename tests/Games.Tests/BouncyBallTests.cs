@@ -197,4 +197,30 @@ public class BouncyBallTests : TestEnv
 		Assert.Equal("High score: 0", Label("HighScore").text);
 		Assert.Empty(Faults());
 	}
+
+	[Fact]
+	public void PastTheBurstScoreShotsComeInBurstsOrSingles()
+	{
+		Start();
+		// Start balls come quickly, so the bay always holds one when a shot is due.
+		Board.ballStartDelay = 0.05f;
+		Board.SetScore(Board.burstStartAfterScore);
+		BouncyBall_Ball[] pool = Pool;
+		State[] before = pool.Select(b => b.getState()).ToArray();
+		List<int> shots = new List<int>();
+		RunUntil(() => shots.Count == 10, 1200, () =>
+		{
+			for (int i = 0; i < pool.Length; i++)
+			{
+				if (before[i] == State.Waiting && pool[i].getState() == State.PrepareToFire) shots.Add(Time.frameCount);
+				before[i] = pool[i].getState();
+			}
+		});
+		// A burst's shots are burstFireDelay (0.2 s, 13 frames) apart; a single shot waits singleFireDelay (0.5 s, 30 frames).
+		int[] gaps = shots.Zip(shots.Skip(1), (a, b) => b - a).ToArray();
+		Assert.Equal(9, gaps.Length);
+		Assert.All(gaps, g => Assert.Contains(g, new[] { 13, 30 }));
+		Assert.Contains(30, gaps);
+		Assert.Empty(Faults());
+	}
 }

@@ -74,6 +74,19 @@ public class TankFinityTests : TestEnv
 	}
 
 	[Fact]
+	public void ARegenerationWithOtherColumnsLaysItsFloorsThere()
+	{
+		Program.Load("TankFinity");
+		TankFinity_Terrain piece = Game.terrain[0];
+		piece.GenerateTerrainSprite(true, 0.25f, 0, 1000, 3000);
+		Assert.Equal(new[] { new Vector2(744, 1256), new Vector2(2744, 3256) }, piece.floors);
+		Assert.All(Enumerable.Range(744, 513), x => Assert.Equal(Height(piece, 1000), Height(piece, x)));
+		Assert.All(Enumerable.Range(2744, 513), x => Assert.Equal(Height(piece, 3000), Height(piece, x)));
+		AssertDrawn(piece);
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
 	public void ADragAimsTheTurretAndTheReleaseFiresTheBulletBackAlongIt()
 	{
 		Program.Load("TankFinity");

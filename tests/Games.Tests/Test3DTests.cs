@@ -34,6 +34,26 @@ public class Test3DTests : TestEnv
 	}
 
 	[Fact]
+	public void WithTwoFramesToAPhysicsStepTheBallStillClosesOnItsTargetWithoutPassingIt()
+	{
+		Host.Program.Load("Test3D");
+		// Two frames to a physics step, as at 100 frames a second against Unity's default 50 steps.
+		Time.fixedDeltaTime = 1f / 30;
+		// Pressed at floor (0, 0, 2), dragged to (0.5, 0, 2): the target x is 2 x 0.5 = 1.
+		Host.Commands.Run("down 540 1344");
+		Host.Commands.Run("move 636 1344");
+		float x = Ball().x;
+		for (int i = 0; i < 300; i++)
+		{
+			Engine.Frame();
+			Assert.InRange(Ball().x, x, 1f);
+			x = Ball().x;
+		}
+		Assert.Equal(1f, x, 2);
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
 	public void TheBallPassingThroughTheCubeMakesItLogEnterStayAndExit()
 	{
 		Host.Program.Load("Test3D");
