@@ -418,11 +418,20 @@ public class CommonCapsule : MonoBehaviourSingleton<CommonCapsule>
     {
         if (File.Exists(Application.persistentDataPath + saveGameFile))
         {
-            // The binder rejects any type except the save data and DateTime, so a tampered file
-            // throws here.
+            // The binder rejects any type except the save data and DateTime. A tampered or
+            // truncated file is read as no save, so the streak starts again as on a first login.
             FileStream file = File.Open(Application.persistentDataPath + saveGameFile, FileMode.Open);
-            saveData = (CommonCapsulate_SaveData)binaryFormatter.Deserialize(file);
-            file.Close();
+            try
+            {
+                saveData = (CommonCapsulate_SaveData)binaryFormatter.Deserialize(file);
+            }
+            catch (SerializationException)
+            {
+            }
+            finally
+            {
+                file.Close();
+            }
 
             // Update results
 			int days = (DateTime.Now - saveData.firstLogin).Days; 
@@ -466,7 +475,7 @@ public class CommonCapsule : MonoBehaviourSingleton<CommonCapsule>
 	/// <returns></returns>
 	IEnumerator checkInternetConnection(Action<bool> action)
 	{
-		// Any response with no error counts as online; the request is never disposed.
+		// Any response with no error counts as online; the request is disposed once it is read.
 		UnityWebRequest www = new UnityWebRequest("http://google.com");
 		yield return www.SendWebRequest();
 		if (www.error != null)
@@ -477,6 +486,7 @@ public class CommonCapsule : MonoBehaviourSingleton<CommonCapsule>
 		{
 			action(true);
 		}
+		www.Dispose();
 	}
 	#region "Notifications"
 

@@ -64,9 +64,9 @@ public class CommonVerticalScrollBackgroundManager : MonoBehaviour
             }
             if (diffY > 0f)
             {
-                // Upward scrolling wraps at the mirror of the lowest position, so it assumes that
-                // position sits at minus the upper limit.
-                if (targetPosition.y > -backgroundTileMinY)
+                // A tile that rises above the top of the stack, the lowest start position plus the
+                // whole stack height, jumps down by that height.
+                if (targetPosition.y > backgroundTileMinY + numTiles * backgroundSize)
                 {
                     targetPosition.y -= numTiles * backgroundSize;
                 }

@@ -9,7 +9,7 @@ public class Common_GameManager<T> : MonoBehaviourSingleton<T> where T : Compone
 	// Common Attributes:
 
 	/// <summary>
-	/// SFX mutefor resuming after ad play.
+	/// SFX or music mute for resuming after ad play.
 	/// </summary>
 	protected bool soundState;
 	/// <summary>
@@ -132,10 +132,10 @@ public class Common_GameManager<T> : MonoBehaviourSingleton<T> where T : Compone
 	/// </summary>
     private void OnAdOpen()
     {
-        // Only the state of the sound effects is stored; the music is unmuted on close only if the
-        // effects were unmuted when the ad opened.
-        soundState = MonoBehaviourSingleton<SoundManager>.Instance.audioSource.mute;
-		// Only mute if the sfx was unmuted
+        // The music is muted for the ad, and unmuted on close, only if neither the effects nor
+        // the music were muted when the ad opened.
+        soundState = MonoBehaviourSingleton<SoundManager>.Instance.audioSource.mute || MonoBehaviourSingleton<MusicManager>.Instance.muteMusic;
+		// Only mute if the sfx and the music were unmuted
 		if (!soundState)
 		{
 			MuteMusic(true);
@@ -147,7 +147,7 @@ public class Common_GameManager<T> : MonoBehaviourSingleton<T> where T : Compone
 	/// </summary>
 	private void OnAdClose()
     {
-		// Only unmute if the sfx was unmuted
+		// Only unmute if the sfx and the music were unmuted
 		if (!soundState)
 		{
 			MuteMusic(false);

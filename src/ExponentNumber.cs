@@ -136,11 +136,11 @@ public class ExponentNumber
 
     public void OperationWithExponent(float valueNumber, int valueExponent, Operation operation)
     {
-        // When the other value is over 9 powers larger, it replaces this value outright, so
-        // subtracting it gives its positive value.
+        // When the other value is over 9 powers larger, it replaces this value outright, negated
+        // when it is subtracted.
         if (valueExponent - exponent > maxExponentDifference)
         {
-            SetNumberWithExponent(valueNumber, valueExponent);
+            SetNumberWithExponent(operation == Operation.Subtract ? -valueNumber : valueNumber, valueExponent);
             return ;
         }
         
@@ -179,7 +179,7 @@ public class ExponentNumber
     //************************************
     public void PrintFullNumber()
     {
-        float fullNumber = number * (int)Mathf.Pow(10f, exponent);
+        float fullNumber = number * Mathf.Pow(10f, exponent);
         Debug.LogFormat("{0}^{1} = {2}", number, exponent, fullNumber);
     }
 

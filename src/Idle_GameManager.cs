@@ -92,8 +92,8 @@ public class Idle_GameManager : MonoBehaviourSingleton<Idle_GameManager>
         // A fixed seed gives the same random sequence on every run.
         randomManager.Init(41);
 
-        // Sized from the zone data, while the save data is fixed at six, so Load assumes no more
-        // saved zones than configured ones.
+        // Sized from the zone data, while the save data is fixed at six, so Load reads only the
+        // slots that both have.
         zoneEarnings = new ExponentNumber[gameData.zoneData.Length];
         for (int i = 0; i < gameData.zoneData.Length; ++i)
             zoneEarnings[i] = new ExponentNumber();
@@ -215,7 +215,7 @@ public class Idle_GameManager : MonoBehaviourSingleton<Idle_GameManager>
         {
             saveData = JsonUtility.FromJson<Idle_SaveData>(File.ReadAllText(Application.persistentDataPath + saveFileName));
 
-            for (int i = 0; i < saveData.zoneEarnings.Length; ++i)
+            for (int i = 0; i < saveData.zoneEarnings.Length && i < zoneEarnings.Length; ++i)
             {
                 zoneEarnings[i].SetNumberWithExponent(saveData.zoneEarnings[i].GetNumber(), saveData.zoneEarnings[i].GetExponent());
 

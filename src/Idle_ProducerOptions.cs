@@ -48,9 +48,10 @@ public class Idle_ProducerOptions : MonoBehaviour
         containerRect.offsetMin = scrollOffset;
 
         scrollOffset.x = containerRect.offsetMax.x;
-        // Uses half the row height per row minus the visible height, for example 10 rows of 200 in
-        // a 600-high view give 10*200/2-600 = 400.
-        scrollOffset.y = (zoneData.producerData.Length * producerRowPrefabRect.rect.height / 2.0f) - containerRect.rect.height;
+        // Uses the row height plus rowPadding per row, as the rows are laid out below, minus the
+        // visible height, for example 10 rows of 200 with padding 100 in a 600-high view give
+        // 10*300-600 = 2400.
+        scrollOffset.y = (zoneData.producerData.Length * (producerRowPrefabRect.rect.height + rowPadding)) - containerRect.rect.height;
         containerRect.offsetMax = scrollOffset;
 
         // Rows are stacked downward from startY, each one row height plus rowPadding below the

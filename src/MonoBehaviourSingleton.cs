@@ -29,7 +29,7 @@ public abstract class MonoBehaviourSingleton<T> : MonoBehaviour where T : Compon
     /// </summary>
     protected virtual void Awake()
     {
-        if (instance == null)
+        if (instance == null || instance == this)
         {
             instance = this as T;
             DontDestroyOnLoad(gameObject);

@@ -495,9 +495,9 @@ public class ObjectMaker : MonoBehaviour
             ObjectMakerPart part = objectPart[i];
             ObjectSliderValues thisObjectValues = objectValues[i];
             thisObjectValues.sliderValues[(int)SliderType.ColorGroup] = colorGroupSliderValue;
-            // A value of exactly 1 would index one past the last group. Random.value can return 1,
-            // but this line relies on its caller.
-            int colorGroupIndex = (int)Mathf.Floor(colorGroupSliderValue * colorGroups.colorGroups.Length);
+            // Capped at the last group, as ApplyObjectPartValues does, so a value of exactly 1 stays
+            // in range.
+            int colorGroupIndex = Mathf.Min(colorGroups.colorGroups.Length - 1, (int)Mathf.Floor(colorGroupSliderValue * colorGroups.colorGroups.Length));
             Color[] colors = colorGroups.colorGroups[colorGroupIndex].colors;
             thisObjectValues.sliderValues[(int)SliderType.Color1] = part.limitRedToFirstColor ? 0 : UnityEngine.Random.value;
             thisObjectValues.sliderValues[(int)SliderType.Color2] = UnityEngine.Random.value;
@@ -514,10 +514,10 @@ public class ObjectMaker : MonoBehaviour
                     }
                 }
             }
-            // If a random value is exactly 1, this indexes one past the end of colors.
-            Color colorRed = colors[(int)Mathf.Floor(thisObjectValues.sliderValues[(int)SliderType.Color1] * colors.Length)];
-            Color colorGreen = colors[(int)Mathf.Floor(thisObjectValues.sliderValues[(int)SliderType.Color2] * colors.Length)];
-            Color colorBlue = colors[(int)Mathf.Floor(thisObjectValues.sliderValues[(int)SliderType.Color3] * colors.Length)];
+            // Capped at the last colour, so a random value of exactly 1 stays in range.
+            Color colorRed = colors[Mathf.Min(colors.Length - 1, (int)Mathf.Floor(thisObjectValues.sliderValues[(int)SliderType.Color1] * colors.Length))];
+            Color colorGreen = colors[Mathf.Min(colors.Length - 1, (int)Mathf.Floor(thisObjectValues.sliderValues[(int)SliderType.Color2] * colors.Length))];
+            Color colorBlue = colors[Mathf.Min(colors.Length - 1, (int)Mathf.Floor(thisObjectValues.sliderValues[(int)SliderType.Color3] * colors.Length))];
             // The random picks are still stored for parts with a fixed group, but only parts
             // without one get the new colours.
             if (part.colorGroup == null || part.colorGroup.colors.Length == 0)
@@ -540,8 +540,8 @@ public class ObjectMaker : MonoBehaviour
 
     /// <summary>
     /// Format: a part's values are joined with commas and parts with pipes, for example
-    /// "1,0.5|0.2,1". Numbers use the current culture, so a comma decimal separator would break
-    /// parsing.
+    /// "1,0.5|0.2,1". Numbers are written and read in the invariant culture, so a comma decimal
+    /// separator never collides with the value separator.
     /// </summary>
     public string GetSliderValuesString()
     {
@@ -551,7 +551,7 @@ public class ObjectMaker : MonoBehaviour
             ObjectSliderValues thisObjectValues = objectValues[i];
             for (int k = 0; k < thisObjectValues.sliderValues.Count; k++)
             {
-                sliderValuesString += thisObjectValues.sliderValues[k] + (k < thisObjectValues.sliderValues.Count - 1 ? "," : "");
+                sliderValuesString += thisObjectValues.sliderValues[k].ToString(System.Globalization.CultureInfo.InvariantCulture) + (k < thisObjectValues.sliderValues.Count - 1 ? "," : "");
             }
             sliderValuesString += (i < objectPart.Length - 1 ? "|" : "");
         }
@@ -574,7 +574,7 @@ public class ObjectMaker : MonoBehaviour
                 ObjectSliderValues thisObjectValues = objectValues[i];
                 for (int k = 0; k < sliderValues.Length; k++)
                 {
-                    thisObjectValues.sliderValues[k] = float.Parse(sliderValues[k]);
+                    thisObjectValues.sliderValues[k] = float.Parse(sliderValues[k], System.Globalization.CultureInfo.InvariantCulture);
                 }
 
                 objectValues[i] = thisObjectValues;

@@ -91,13 +91,14 @@ public class SELRETECAds
     }
 
     /// <summary>
-    /// Meant to be polled. A banner that failed to load is rebuilt with a fresh BannerView, and the
-    /// flag is cleared so only one retry runs per failure.
+    /// Meant to be polled. A banner that failed to load is destroyed and rebuilt with a fresh
+    /// BannerView, and the flag is cleared so only one retry runs per failure.
     /// </summary>
     public void CheckBannerLoaded()
     {
         if(bannerFailedToLoad == true)
         {
+            bannerView.Destroy();
             RequestBanner();
 
             bannerFailedToLoad = false;
@@ -131,12 +132,15 @@ public class SELRETECAds
     }
 
     /// <summary>
-    /// Each call creates a new InterstitialAd and attaches a new set of handlers, so the previous
-    /// instance is simply replaced.
+    /// Each call creates a new InterstitialAd and attaches a new set of handlers; the previous
+    /// instance is destroyed first.
     /// </summary>
     private void RequestInterstitial()
     {
         string adUnitId = commonAppData.adUnitID_Interstitial_Android;
+
+        if (this.interstitial != null)
+            this.interstitial.Destroy();
 
         // Initialize an InterstitialAd.
         this.interstitial = new InterstitialAd(adUnitId);

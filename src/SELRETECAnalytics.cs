@@ -56,6 +56,7 @@ public class SELRETECAnalytics : Singleton<SELRETECAnalytics>
                 if(userDataQueue.Count > 0)
                     StartCoroutine(UploadUserData());
             }
+            w.Dispose();
         }
 
         yield break;
@@ -106,6 +107,7 @@ public class SELRETECAnalytics : Singleton<SELRETECAnalytics>
                 if(levelDataQueue.Count > 0)
                     StartCoroutine(UploadLevelData());
             }
+            w.Dispose();
         }
 
         yield break;

@@ -79,9 +79,8 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 
     public void PlaySFX(string name, float volume)
     {
-        // An unregistered name yields a null entry, and unboxing it to float throws before the
-        // clip check is reached.
-        if ((float)lastPlayed[name] <= 0.0f && sfxHashTable[name] != null)
+        // An unregistered name has no clip, so it is skipped before its cooldown entry is read.
+        if (sfxHashTable[name] != null && (float)lastPlayed[name] <= 0.0f)
         {
             GetAudioSource().PlayOneShot((AudioClip)sfxHashTable[name], volume);
             // Throttles repeats, so calls within maxTimeToReplaySound seconds of the last play are

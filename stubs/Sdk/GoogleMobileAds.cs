@@ -50,6 +50,7 @@ namespace GoogleMobileAds.Api
 		public void LoadAd(AdRequest request) { Visible = true; Debug.Log("BannerView loaded and shown: " + AdUnitId); OnAdLoaded?.Invoke(this, EventArgs.Empty); }
 		public void Show() { Visible = true; Debug.Log("BannerView.Show"); }
 		public void Hide() { Visible = false; Debug.Log("BannerView.Hide"); }
+		public void Destroy() { Visible = false; Debug.Log("BannerView.Destroy"); }
 	}
 
 	public class InterstitialAd
@@ -61,6 +62,7 @@ namespace GoogleMobileAds.Api
 		public InterstitialAd(string adUnitId) { AdUnitId = adUnitId; }
 		public void LoadAd(AdRequest request) { loaded = true; OnAdLoaded?.Invoke(this, EventArgs.Empty); }
 		public bool IsLoaded() { return loaded; }
+		public void Destroy() { loaded = false; Debug.Log("InterstitialAd.Destroy"); }
 		public void Show()
 		{
 			if (!loaded) return;

@@ -46,6 +46,14 @@ public class IdleAquariumTests : TestEnv
 		Assert.Equal(new[] { "$100.00", "$500.00", "$2,000" }, Rows(gm).Select(r => r.costLabel.text));
 		Assert.Equal(new[] { true, true, false }, Rows(gm).Select(r => r.upgradeButton.interactable));
 		Assert.Equal("No fishes", Rows(gm)[0].earningsAndLevelLabel.text);
+		// The fish list's scroll area holds every row.
+		Rect area = ((RectTransform)gm.idleZone.producerOptions.producerRowContainer.transform).rect;
+		foreach (Idle_ProducerOptionsRow row in Rows(gm))
+		{
+			Rect r = ((RectTransform)row.transform).rect;
+			Assert.InRange(row.transform.localPosition.y + r.yMin, area.yMin, area.yMax);
+			Assert.InRange(row.transform.localPosition.y + r.yMax, area.yMin, area.yMax);
+		}
 		Assert.Empty(Faults());
 	}
 
@@ -120,6 +128,9 @@ public class IdleAquariumTests : TestEnv
 		Assert.NotEqual(0.9f, body.GetVector("_Scaling").x);
 		Run("click Colours");
 		Assert.Contains(body.GetColor("_ColorRedTint"), new[] { Color.blue, Color.cyan, Color.white });
+		// The colour group slider's top picks the last group too.
+		maker.SetRandomColorsFromColorGroupToAllParts(1f);
+		Assert.Contains(body.GetColor("_ColorRedTint"), new[] { Color.blue, Color.cyan, Color.white });
 
 		Run("click Exit");
 		IdleAquarium_Fish fish = Fish(gm, 0);
@@ -187,6 +198,26 @@ public class IdleAquariumTests : TestEnv
 		Assert.Equal(design, Fish(gm, 0).sliderValuesString);
 		Assert.Equal("level 2\n$20.00/sec", Rows(gm)[0].earningsAndLevelLabel.text);
 		Assert.Contains("\"2,0,0\"", File.ReadAllText(file));
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void ASaveLoadsIntoAGameWithFewerZonesThanItsSixSlots()
+	{
+		BuyFirstFish();
+		Engine.Frames(600);
+		Engine.Reset();
+		Engine.LoadScene(() =>
+		{
+			Host.Scenes.IdleAquarium.Build();
+			Idle_GameData data = Object.FindObjectOfType<Idle_GameManager>().gameData;
+			data.zoneData = data.zoneData.Take(4).ToArray();
+		});
+		Engine.Frame();
+		Run("click Zone1");
+		IdleAquarium_GameManager gm = Object.FindObjectOfType<IdleAquarium_GameManager>();
+		Assert.Equal(1, Fish(gm, 0).GetLevel());
+		Assert.Equal(10f, Value(gm.idleZone.GetZoneEarnings()), 3);
 		Assert.Empty(Faults());
 	}
 }

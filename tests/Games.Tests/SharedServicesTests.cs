@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -147,7 +148,7 @@ public class SharedServicesTests : TestEnv
 	}
 
 	[Fact]
-	public void SoundManagerPlaysThrottlesAndFailsOnAnUnknownName()
+	public void SoundManagerPlaysThrottlesAndSkipsAnUnknownName()
 	{
 		SoundManager sound = null;
 		Engine.LoadScene(() =>
@@ -156,6 +157,7 @@ public class SharedServicesTests : TestEnv
 			go.AddComponent<AudioSource>();
 			sound = go.AddComponent<SoundManager>();
 		});
+		sound.PlaySFX("coin");
 		CommonSoundData data = ScriptableObject.CreateInstance<CommonSoundData>();
 		data.sfx = new[] { new SoundData { name = "coin", sound = new AudioClip { name = "coin" } } };
 		sound.SetSoundData(data);
@@ -165,8 +167,50 @@ public class SharedServicesTests : TestEnv
 		Assert.Single(sound.audioSource.played);
 		Engine.Frames(31);
 		sound.PlaySFX("coin", 0.5f);
+		sound.PlaySFX("unknown");
 		Assert.Equal(new[] { "coin@1", "coin@0.5" }, sound.audioSource.played);
-		Assert.Throws<NullReferenceException>(() => sound.PlaySFX("unknown"));
+	}
+
+	[Fact]
+	public void ATruncatedCapsuleSaveStartsTheStreakAgainAndTheServicesStillStart()
+	{
+		Host.Program.Load("RushHour");
+		string file = Path.Combine(saveDir, "CommonCapsuleSave.dat");
+		byte[] saved = File.ReadAllBytes(file);
+		File.WriteAllBytes(file, saved.Take(saved.Length / 2).ToArray());
+		log.Clear();
+		Host.Program.Load("RushHour");
+		Assert.Contains(log, l => l.Contains("SELRETEC Init"));
+		Assert.Empty(Faults());
+		using (FileStream stream = File.OpenRead(file))
+			Assert.Equal(0, ((CommonCapsulate_SaveData)new BinaryFormatter().Deserialize(stream)).consecutiveDays);
+	}
+
+	[Fact]
+	public void FishDesignsReadAndWriteTheSameUnderACommaDecimalCulture()
+	{
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		Host.Program.Load("Fishing");
+		Engine.Frames(65);
+		Fishing_GameManager manager = UnityEngine.Object.FindObjectOfType<Fishing_GameManager>();
+		Assert.Equal(manager.boardManager.gameData.fishStrings.fishStrings[3], manager.fishMaker.sliderValuesString);
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void TheBackgroundScrollingUpWrapsTilesAtTheTopOfItsStack()
+	{
+		Host.Program.Load("SpaceLander");
+		CommonVerticalScrollBackgroundManager background = UnityEngine.Object.FindObjectOfType<CommonVerticalScrollBackgroundManager>();
+		background.scrollSpeed = 1;
+		Engine.Frames(660);
+		float[] ys = background.backgroundTiles.Select(t => t.transform.localPosition.y).OrderBy(y => y).ToArray();
+		// One frame down at the scene's -1/s, 660 up at 1/s: the top tile passed -20 + 5 * 10 and wrapped to the bottom.
+		Assert.Equal(-20f + 659f / 60f - 10f, ys[0], 3);
+		Assert.Equal(ys[0] + 40f, ys[4], 3);
 	}
 
 	[Fact]
