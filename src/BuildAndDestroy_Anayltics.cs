@@ -61,6 +61,7 @@ public class BuildAndDestroy_Anayltics : Singleton<BuildAndDestroy_Anayltics> {
 				StartCoroutine( UploadLevelData() );
 			}
 		}
+		www.Dispose();
 	}
 
 	/// <summary>
@@ -101,6 +102,7 @@ public class BuildAndDestroy_Anayltics : Singleton<BuildAndDestroy_Anayltics> {
 				StartCoroutine( UploadMoreBallsData() );
 			}
 		}
+		www.Dispose();
 	}
 }
 

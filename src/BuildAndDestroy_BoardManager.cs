@@ -1266,7 +1266,7 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
             }
 
 			// keep a queue of past levels, dont repeat them in the near future
-			while (BuildAndDestroy_GameManager.Instance.saveData.prevLevelIndices.Count > this.numPrevLevelIndices)
+			while (BuildAndDestroy_GameManager.Instance.saveData.prevLevelIndices.Count >= this.numPrevLevelIndices)
 			{
 				BuildAndDestroy_GameManager.Instance.saveData.prevLevelIndices.Dequeue();
 			}

@@ -14,6 +14,7 @@ public class BuildAndDestroy_BuildGalleryIcon : MonoBehaviour
     public Text unlockLevelText;
     public GameObject locked;
     public GameObject emptyLevel;
+    Texture2D previewTexture;
 
     void Start()
     {
@@ -50,8 +51,12 @@ public class BuildAndDestroy_BuildGalleryIcon : MonoBehaviour
         if(savedLevelData.previewBytes != null && savedLevelData.previewBytes.Length > 0)
         {
             // LoadImage resizes the texture to the stored image, so 256x256 is only the starting
-            // size.
-            Texture2D tex = new Texture2D(256, 256);
+            // size; each refresh loads into the one texture this icon made.
+            if (previewTexture == null)
+            {
+                previewTexture = new Texture2D(256, 256);
+            }
+            Texture2D tex = previewTexture;
             tex.LoadImage(savedLevelData.previewBytes);
             previewImage.texture = tex;
         }

@@ -48,8 +48,8 @@ public class BuildAndDestroy_BuildManager : MonoBehaviour
     {
         BuildAndDestroy_GameData gameData = MonoBehaviourSingleton<BuildAndDestroy_GameManager>.Instance.gameData;
         paletteScrollBar.gameObject.SetActive(true);
-        // The palette gets one more icon than there are colors, so palette positions are shifted
-        // by one against color indices.
+        // The palette's count includes an eraser icon ahead of the colors, so palette positions
+        // are shifted by one against color indices.
         paletteScrollBar.AddIcons(gameData.colors.Length + 1, gameData.palleteiconPrefab, gameData.colors, gameData.sprites);
         // Plus one for that extra leading palette entry.
         paletteScrollBar.IconSelected(defaultColorIndex + 1);
@@ -127,14 +127,9 @@ public class BuildAndDestroy_BuildManager : MonoBehaviour
         {
             if (Input.GetMouseButtonDown(0))
             {
-                // A press that starts on the palette bar is ignored for drawing and rotation until
-                // release.
+                // A press that starts on the palette bar is ignored for drawing and rotation up to
+                // and including its release.
                 insideScrollbar = RectTransformUtility.RectangleContainsScreenPoint(paletteScrollBar.GetComponent<RectTransform>(), Input.mousePosition);
-            }
-
-            if(Input.GetMouseButtonUp(0))
-            {
-                insideScrollbar = false;
             }
             
             if(!insideScrollbar)
@@ -218,6 +213,11 @@ public class BuildAndDestroy_BuildManager : MonoBehaviour
                         prevMousePosition = Input.mousePosition;
                     }
                 }
+            }
+
+            if(Input.GetMouseButtonUp(0))
+            {
+                insideScrollbar = false;
             }
         }
     }

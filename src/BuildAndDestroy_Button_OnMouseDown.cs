@@ -11,7 +11,9 @@ public class BuildAndDestroy_Button_OnMouseDown : MonoBehaviour, IPointerDownHan
     {
         if(MonoBehaviourSingleton<BuildAndDestroy_GameManager>.Instance.gameData.startOnMouseDown)
         {
-           // The normal click still fires on release, so listeners may run twice per tap.
+           // The press is no longer eligible for a click, so the release does not run the
+           // listeners again.
+           eventData.eligibleForClick = false;
            GetComponent<Button>().onClick.Invoke();
         }
     }

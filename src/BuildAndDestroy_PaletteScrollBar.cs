@@ -32,13 +32,14 @@ public class BuildAndDestroy_PaletteScrollBar : MonoBehaviour
         offset.y = 0;
         rect.offsetMin = offset;
 
-        // Widens the content to numIcons × iconSize; for example 10 icons at 80 gives 800 less the
-        // existing right offset.
-        offset.x = numIcons * iconSize - rect.offsetMax.x;
+        // Widens the content to the numIcons-1 icons made below; for example numIcons 10 at 80
+        // gives 720 less the existing right offset.
+        offset.x = (numIcons - 1) * iconSize - rect.offsetMax.x;
         offset.y = 0;
         rect.offsetMax = offset;
 
-        // Creates numIcons-1 icons while the width is sized for numIcons.
+        // Creates numIcons-1 icons: the last colour is the empty one, which the eraser icon stands
+        // for.
         for (int i = 0; i < numIcons - 1; i++)
         {
             BuildAndDestroy_PaletteScrollBarIcon iconChild = Instantiate(iconPrefab);

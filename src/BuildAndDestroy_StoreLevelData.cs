@@ -69,5 +69,6 @@ public class BuildAndDestroy_StoreLevelData : Singleton<BuildAndDestroy_StoreLev
                 StartCoroutine(UploadLevelData());
             }
         }
+        www.Dispose();
     }
 }

@@ -37,6 +37,7 @@ namespace UnityEngine.EventSystems
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public Vector2 position;
 		public Vector2 delta;
+		public bool eligibleForClick;
 	}
 	public class EventSystem : UIBehaviour
 	{

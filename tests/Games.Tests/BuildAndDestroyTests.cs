@@ -181,6 +181,17 @@ public class BuildAndDestroyTests : TestEnv
 	}
 
 	[Fact]
+	public void OfflineTheGameOverHidesTheVideoButton()
+	{
+		Start();
+		Commands.Run("click Play");
+		GameOverWithTheLastBall();
+		Assert.Equal(State.GameOver, Board.boardState);
+		Assert.True(Panel("GameOver").activeSelf && !Panel("RewardButton").activeSelf);
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
 	public void RetryReplaysTheBoardWithThreeMoreBallsAndQuitGoesToTheMenu()
 	{
 		Start();
@@ -247,6 +258,9 @@ public class BuildAndDestroyTests : TestEnv
 		OpenBuild(0);
 		Assert.Equal(BuildAndDestroy_GameManager.GameState.Build, Game.gameState);
 		Assert.Empty(Active());
+		// The eraser and every colour but the last, empty one, in a bar just as wide.
+		Assert.Equal(Game.gameData.colors.Length, Builder.paletteScrollBar.scrollIcons.Count);
+		Assert.Equal(Game.gameData.colors.Length * Builder.paletteScrollBar.iconSize, Builder.paletteScrollBar.iconsParent.GetComponent<RectTransform>().rect.width);
 		BuildTap(new Vector3(0.5f, 0.5f, 0.5f));
 		Assert.True(CubeAt(4, 0, 4).isActiveAndEnabled);
 		Assert.Equal(2, CubeAt(4, 0, 4).colorIndex);
