@@ -675,6 +675,7 @@ public class Fishing_BoardManager : MonoBehaviour
 
             if (currentDepth <= 0)
             {
+                fishCountingTimeTemp = fishCountingTime / Mathf.Max(1, collectedFish.Count);
                 SetBoardState(BoardState.Counting);
                 DropFish();
             }
@@ -1153,9 +1154,20 @@ public class Fishing_BoardManager : MonoBehaviour
         if (File.Exists(Application.persistentDataPath + saveGameFile))
         {
             FileStream file = File.Open(Application.persistentDataPath + saveGameFile, FileMode.Open);
-            saveData = (Fishing_SaveData)binaryFormatter.Deserialize(file);
+            try
+            {
+                saveData = (Fishing_SaveData)binaryFormatter.Deserialize(file);
+            }
+            catch (System.Runtime.Serialization.SerializationException)
+            {
+                // A save that cannot be read keeps the data in hand; the next save replaces it
+                return;
+            }
+            finally
+            {
+                file.Close();
+            }
             saveData.userMoney.Init(mainMenuMoneyExponentNumberPrintLimit);
-            file.Close();
             // No longer first time open since we have a save point
             saveData.firstLoad = false;
             // Update login & calculate time
@@ -1169,6 +1181,7 @@ public class Fishing_BoardManager : MonoBehaviour
         }
         else {
             // first open
+            saveData.lastLogin = System.DateTime.Now;
             MonoBehaviourSingleton<CommonCapsule>.Instance.SendEvent("First_Open");
         }
     }

@@ -23,9 +23,9 @@ public class Fishing_CountedFish : MonoBehaviour {
   public void SetFishTexture(Texture2D fishTexture) {
     SpriteRenderer fishSpriteRenderer = countedSprite.GetComponent<SpriteRenderer>();
 
-    // The material is copied before textures are set, so other sprites sharing the original
-    // material keep their own texture.
-    Material fishLocalMaterial = new Material(fishSpriteRenderer.material);
+    // Reading material gives this renderer its own copy of the shared one (made once), so other
+    // sprites sharing the original material keep their own texture.
+    Material fishLocalMaterial = fishSpriteRenderer.material;
     fishSpriteRenderer.material = fishLocalMaterial;
 
     fishSpriteRenderer.material.SetTexture("_SecondaryTexture", fishTexture);

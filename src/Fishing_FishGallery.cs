@@ -18,7 +18,7 @@ public class Fishing_FishGallery : MonoBehaviour {
   }
   /// <summary>
   /// Icons are laid out two per row, alternating sides by mirroring x. The content height is set
-  /// for numFish / 2 rows.
+  /// for numFish / 2 rows, rounded up.
   /// </summary>
   public void InitIcons(int numFish) {
     Vector3 newIconPosition = fishIconStart;
@@ -29,7 +29,7 @@ public class Fishing_FishGallery : MonoBehaviour {
     newSize.y = 0;
     rt.offsetMin = newSize;
     newSize.x = rt.offsetMax.x;
-    newSize.y = (numFish * iconSize / 2) - rt.rect.height;
+    newSize.y = ((numFish + 1) / 2 * iconSize) - rt.rect.height;
     rt.offsetMax = newSize;
 
     for (int i = 0; i < numFish; ++i) {

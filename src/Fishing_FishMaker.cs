@@ -72,6 +72,7 @@ public class Fishing_FishMaker : ObjectMaker {
   public void UndoAddLastFish() {
     if (fishStrings.Count > 0) {
       fishStrings.RemoveAt(fishStrings.Count - 1);
+      SetCurrentFishIndex(fishStrings.Count - 1);
       if (fishStrings.Count > 0) {
         string lastFish = fishStrings[fishStrings.Count - 1];
         Debug.LogFormat("SetSliderValuesFromString lastFishString {0}", lastFish);
@@ -108,9 +109,9 @@ public class Fishing_FishMaker : ObjectMaker {
   public void RemoveCurrentFishFromList() {
     if (fishStrings.Count > 0) {
       fishStrings.RemoveAt(currentFishIndex);
-      // After a removal, currentFishIndex + 1 skips the entry that moved into the removed slot,
-      // and an empty list makes the index -1.
-      SetCurrentFishIndex(Mathf.Min(fishStrings.Count - 1, currentFishIndex + 1));
+      // After a removal, currentFishIndex holds the entry that moved into the removed slot (the
+      // last entry when the removed one was last), and an empty list makes the index -1.
+      SetCurrentFishIndex(Mathf.Min(fishStrings.Count - 1, currentFishIndex));
       if (fishStrings.Count > 0) {
         string fishString = fishStrings[currentFishIndex];
         SetSliderValuesFromString(fishString);
@@ -137,15 +138,15 @@ public class Fishing_FishMaker : ObjectMaker {
   public void SendFishList() {
     string to = "fishdesigner@mail.example";
     string subject = MyEscapeURL("Fish list");
-    // The body is a C# array literal of the design strings, ready to paste into code. Only the
-    // subject is escaped.
+    // The body is a C# array literal of the design strings, ready to paste into code. Subject and
+    // body are escaped, so the body's quotes and newlines reach the mail as they are.
     string body = "string[] fishStrings = {";
     for(int i=0; i < fishStrings.Count; ++i) {
       body += "\"" + fishStrings[i] + "\"";
       body += (i < fishStrings.Count - 1 ? ",\n" : "\n");
     }
     body += "};";
-    Application.OpenURL("mailto:" + to + "?subject=" + subject + "&body=" + body);
+    Application.OpenURL("mailto:" + to + "?subject=" + subject + "&body=" + MyEscapeURL(body));
   }
 
   private string MyEscapeURL(string url) {

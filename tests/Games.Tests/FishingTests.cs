@@ -264,6 +264,50 @@ public class FishingTests : TestEnv
 	}
 
 	[Fact]
+	public void AnUnreadableSaveStartsAFreshGameThatTheNextSaveReplaces()
+	{
+		Start();
+		Commands.Run("pause");
+		byte[] save = File.ReadAllBytes(SaveFile);
+		File.WriteAllBytes(SaveFile, save.Take(save.Length / 2).ToArray());
+
+		Start();
+		Assert.True(Panel("MainMenu").activeSelf);
+		Assert.Equal("$500.00", Text("Money"));
+		Commands.Run("pause");
+		Assert.Equal(save.Length, File.ReadAllBytes(SaveFile).Length);
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void TheDesignListUndoesRemovesAndMailsItsDesigns()
+	{
+		Start();
+		Fishing_FishMaker maker = UnityEngine.Object.FindObjectOfType<Fishing_GameManager>().fishMaker;
+		for (int i = 0; i < 5; i++) maker.AddFish();
+		string[] designs = maker.fishStrings.ToArray();
+		maker.UndoAddLastFish();
+		maker.FishFromList(-2);
+		maker.RemoveCurrentFishFromList();
+		Assert.Equal(new[] { designs[0], designs[2], designs[3] }, maker.fishStrings);
+		Assert.Equal("2", Text("DesignIndex"));
+		Assert.Equal(designs[2], maker.GetSliderValuesString());
+
+		maker.RandomizeFish();
+		maker.AddFish();
+		maker.UndoAddLastFish();
+		maker.RemoveCurrentFishFromList();
+		Assert.Equal(new[] { designs[0], designs[2] }, maker.fishStrings);
+		Assert.Equal(designs[2], maker.GetSliderValuesString());
+
+		maker.SendFishList();
+		string url = Application.openedURLs.Last();
+		Assert.DoesNotContain("\n", url);
+		Assert.Equal($"string[] fishStrings = {{\"{designs[0]}\",\n\"{designs[2]}\"\n}};", Uri.UnescapeDataString(url.Substring(url.IndexOf("&body=") + 6)));
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
 	public void OptionsMuteContactPrivacyAndNoAds()
 	{
 		Start();
