@@ -357,6 +357,9 @@ public class BlockGameTests : TestEnv
 			Func<int, int, bool> on = (i, j) => Board.IsValidBlock(i, j);
 			if (Board.currentLevel.boardType == BlockGame_BoardGenerator.BoardType.Rectangle)
 				Assert.Equal(on(3, 0), on(3, 8));
+			// The centre square reaches row 7 at most, so an earlier board's cuts below it are gone.
+			if (Board.currentLevel.boardType == BlockGame_BoardGenerator.BoardType.CenterSquare)
+				Assert.True(Enumerable.Range(0, 7).All(i => on(i, 8)), "seed " + seed);
 			if (Board.currentLevel.boardType == BlockGame_BoardGenerator.BoardType.Lines)
 				for (int i = 0; i < 7; i++)
 					if (Enumerable.Range(0, 9).Count(j => !on(i, j)) >= 7) Assert.True(!on(i, 7) && !on(i, 8), "seed " + seed);
