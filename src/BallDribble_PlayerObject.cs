@@ -94,9 +94,11 @@ public class BallDribble_PlayerObject : MonoBehaviour
         }
 
         for (int index = 0; index < this.gunPositions.Length; index++) {            
-            // GetBullet returns null when every bullet is in use. The next line does not check for
-            // that.
+            // GetBullet returns null when every bullet is in use; that gun then does not fire.
             var bullet = this.boardManager.GetMosaicPool().GetBullet();
+            if (bullet == null) {
+                continue;
+            }
             // Each gun fires one bullet straight down world +z.
             bullet.Fire(new Vector3(0.0f, 0.0f, 1.0f), velocity);
             bullet.SetWorldPosition(this.gunPositions[index].transform.position);

@@ -15,15 +15,16 @@ public class BallDribbleTests : TestEnv
 	static GameObject Panel(string name) { return Resources.FindObjectsOfTypeAll<GameObject>().Single(g => g.name == name); }
 	static string Text(string name) { return Panel(name).GetComponent<UnityEngine.UI.Text>().text; }
 
-	/// <summary>Starts the app (from a saved level when one is given) and runs to the main menu.</summary>
-	void Open(int level = 0, string scene = "BallDribble")
+	/// <summary>Starts the app (from a saved level when one is given; setup changes the built scene's values first) and runs to the main menu.</summary>
+	void Open(int level = 0, string scene = "BallDribble", Action setup = null)
 	{
 		if (level > 0) File.WriteAllText(Path.Combine(saveDir, "BallDribble1.dat"), "{\"currentLevelIndex\":" + level + "}");
-		Program.Load(scene);
+		if (setup == null) Program.Load(scene);
+		else { Engine.LoadScene(() => { Host.Scenes.BallDribble.Build(); setup(); }); Engine.Frame(); }
 		Engine.Frames(70);
 	}
 
-	void Play(int level = 0) { Open(level); Commands.Run("click Start"); }
+	void Play(int level = 0, Action setup = null) { Open(level, "BallDribble", setup); Commands.Run("click Start"); }
 
 	static void Until(Func<bool> done, int max = 600) { for (int i = 0; i < max && !done(); i++) Engine.Frame(); Assert.True(done()); }
 
@@ -254,6 +255,16 @@ public class BallDribbleTests : TestEnv
 		}
 		Assert.Equal(4, shots.Count);
 		Assert.All(shots.Zip(shots.Skip(1), (a, b) => b - a), gap => Assert.InRange(gap, 15, 16));
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void WithEveryBulletInFlightTheOtherGunHoldsItsFire()
+	{
+		Play(0, () => UnityEngine.Object.FindObjectOfType<BallDribble_MosaicPool>().poolSize = 1);
+		Engine.Frames(40);
+		Assert.Single(Board.GetMosaicPool().mosaicBullets, b => b.gameObject.activeSelf);
+		Assert.Equal(BallDribble_BoardManager.BoardState.Playing, Board.boardState);
 		Assert.Empty(Faults());
 	}
 
