@@ -98,7 +98,9 @@ public class BallDribble_Player : MonoBehaviour {
 
 			targetPosition = carRB.position;
 
-			if (Input.GetMouseButtonDown(0)) {
+			// The held state is read, not the press and release events: a rendered frame may run no
+			// physics step, and its event would be missed here.
+			if (Input.GetMouseButton(0) && !this.mouseDown) {
                 prevMousePosition = Input.mousePosition;
 
                 Vector3 floorPosition;
@@ -128,7 +130,7 @@ public class BallDribble_Player : MonoBehaviour {
                 Debug.LogFormat("diff {0} = floorPosition {1} - mouseDownFloorPosition {2} floorPosition {3}", screenDiff, floorPosition2, this.mouseDownFloorPosition, Input.mousePosition);
             }
 
-            if (Input.GetMouseButtonUp(0)) {
+            if (!Input.GetMouseButton(0)) {
                 this.mouseDown = false;
             }
 

@@ -75,6 +75,19 @@ public class BallDribbleTests : TestEnv
 	}
 
 	[Fact]
+	public void WithPhysicsAtHalfTheFrameRateAPressOnAFrameWithoutAStepStillSteers()
+	{
+		Play();
+		Time.fixedDeltaTime = 2 * Engine.FrameTime;
+		Commands.Run("down 540 900");
+		Engine.Frame();
+		Commands.Run("move 1000 900");
+		Engine.Frames(60);
+		Assert.Equal(1.5f, Car.position.x, 2);
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
 	public void TilesRecycleBehindTheCameraAndTheProgressBarFollows()
 	{
 		Play();
