@@ -37,9 +37,10 @@ public class BallDribble_MosaicFloor : MonoBehaviour
 
 		Bounds mosaicBounds = gameObject.GetComponent<MeshRenderer> ().bounds;
 
-		// A gameData overload of 0 keeps the width and height set on this prefab.
-		int width = gameData.mosaicWidthOverload == 0 ? this.width : gameData.mosaicWidthOverload;
-		int height = gameData.mosaicHeightOverload == 0 ? this.height : gameData.mosaicHeightOverload;
+		// A gameData overload of 0 keeps the width and height set on this prefab; either way they
+		// then hold the grid laid here, which Update counts against.
+		width = gameData.mosaicWidthOverload == 0 ? this.width : gameData.mosaicWidthOverload;
+		height = gameData.mosaicHeightOverload == 0 ? this.height : gameData.mosaicHeightOverload;
 		// Overload scales under 0.1 count as unset.
 		float extraPixelScale = gameData.mosaicScaleOverload < 0.1f ? this.extraPixelScale : gameData.mosaicScaleOverload;
 
@@ -49,6 +50,8 @@ public class BallDribble_MosaicFloor : MonoBehaviour
 		pixelSize.y = pixelSize.x;
 		pixelSize.z = mosaicBounds.size.z / height;
 		BallDribble_MosaicPixel originalMosaic = mosaicPool.originalPixel;
+		// The last floor's init hid the template, and a hidden renderer's bounds are empty.
+		originalMosaic.gameObject.SetActive (true);
 		originalMosaic.transform.localScale = pixelSize;
 		Bounds originalMosaicBounds = originalMosaic.GetComponent<MeshRenderer> ().bounds;
 		// Bottom left corner in floor local-space
@@ -78,9 +81,9 @@ public class BallDribble_MosaicFloor : MonoBehaviour
 			for (int j = 0; j < height; j++)
 			{
 				BallDribble_MosaicPixel mosaic;
-				// The bomb pattern is indexed with the prefab's height, not the overloaded one, so
-				// the texture must match the prefab grid size.
-				if (bombPatternCols != null && bombPatternCols.Length > 0 && bombPatternCols [j * this.height + i].a > 0 )
+				// The bomb pattern is read row by row, a row being the grid's width, so the texture
+				// must match the grid size.
+				if (bombPatternCols != null && bombPatternCols.Length > 0 && bombPatternCols [j * width + i].a > 0 )
 				{
 					mosaic = mosaicPool.GetBomb();
 				} else
@@ -142,7 +145,7 @@ public class BallDribble_MosaicFloor : MonoBehaviour
 	{
 		if (floorCommonParent != null)
 		{
-			// Uses the prefab's width*height as the total even if an overload size was used.
+			// The total is the grid laid by InitMosaic, overload sizes included.
 			float total = width * height;
 			float ended = 0f;
 			for (int i = 0; i < mosaicPixels.Count; i++)

@@ -254,6 +254,44 @@ public class BallDribbleTests : TestEnv
 		Assert.Empty(Faults());
 	}
 
+	static BallDribble_GameData Data { get { return UnityEngine.Object.FindObjectOfType<BallDribble_GameManager>().gameData; } }
+
+	static BroomSweeper_MosaicFloor[] Halves() { return UnityEngine.Object.FindObjectsOfType<BroomSweeper_MosaicFloor>().OrderBy(h => h.transform.position.z).ToArray(); }
+
+	[Theory]
+	[InlineData(2)]
+	[InlineData(6)]
+	public void AnOverloadedMosaicWidthCountsTheCellsItLays(int width)
+	{
+		Open(1, "BallDribble", () => Data.mosaicWidthOverload = width);
+		Assert.All(Halves(), h => Assert.Equal(2 * width, h.mosaicFloor.mosaicPixels.Count));
+		Assert.All(Halves(), h => Assert.Equal("0%", h.mosaicClearedTextMeshPro.text));
+		Assert.All(Halves(), h => Assert.Equal(0f, h.mosaicFloor.percentRemoved));
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void BombsLandOnTheCellsTheirPatternMarks()
+	{
+		Open(1, "BallDribble", () =>
+		{
+			// A bomb at the left of the back row of each 4 x 2 floor.
+			Texture2D pattern = new Texture2D(4, 2);
+			pattern.SetPixels(Enumerable.Range(0, 8).Select(k => k == 4 ? Color.black : Color.clear).ToArray());
+			Data.bombPatterns = new[] { Sprite.Create(pattern, new Rect(0, 0, 4, 2), Vector2.zero) };
+			Data.mosaicBombPrefab = Data.mosaicPixelPrefab;
+			BallDribble_MosaicPool pool = UnityEngine.Object.FindObjectOfType<BallDribble_MosaicPool>();
+			pool.bombContainer = pool.pixelContainer;
+		});
+		foreach (BroomSweeper_MosaicFloor half in Halves())
+		{
+			BallDribble_MosaicPixel bomb = half.mosaicFloor.mosaicPixels.Single(p => Board.GetMosaicPool().mosaicBombs.Contains(p));
+			Assert.Equal(-1.125f, bomb.transform.position.x, 3);
+			Assert.Equal(half.transform.position.z + 0.375f, bomb.transform.position.z, 3);
+		}
+		Assert.Empty(Faults());
+	}
+
 	[Fact]
 	public void BulletsFireFromBothGunsEveryFiringRateSeconds()
 	{
