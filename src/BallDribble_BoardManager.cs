@@ -321,13 +321,12 @@ public class BallDribble_BoardManager : MonoBehaviour
     void LateUpdate()
     {
 		if (boardState == BoardState.Playing) {
-			// The ball or the player falling more than 2 units behind the camera ends the run.
+			// The ball or the player falling more than 2 units behind the camera ends the run, once.
 			if (ball != null && ball.transform.position.z < mainCamera.transform.position.z - 2) {
 				string gameOverMessage = MonoBehaviourSingleton<BallDribble_GameManager>.Instance.gameData.gameOverMessages [1];
 				GameOver (gameOverMessage);
 			}
-
-			if (player.playerObject.transform.position.z < mainCamera.transform.position.z - 2) {
+			else if (player.playerObject.transform.position.z < mainCamera.transform.position.z - 2) {
 				string gameOverMessage = MonoBehaviourSingleton<BallDribble_GameManager>.Instance.gameData.gameOverMessages [2];
 				GameOver (gameOverMessage);
 			}

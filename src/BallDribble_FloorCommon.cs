@@ -83,6 +83,10 @@ public class BallDribble_FloorCommon : MonoBehaviour {
 
 	}
 
+	void OnDestroy () {
+		BallDribble_GameManager.OnStateChange -= new BallDribble_GameManager.StateChange (OnStateChange);
+	}
+
 	public void PlayObstacleAnimations() {
 		
 		if (obstacleAnimators != null && obstacleAnimations != null && (obstacleAnimators.Length == obstacleAnimations.Length)) {

@@ -95,7 +95,8 @@ public class BallDribble_FloorManager : MonoBehaviour {
 
 		mosaicPool.Reset ();
 
-		// A retry begins with two empty tiles; later tiles fill the rest of the window.
+		// A retry begins with two empty tiles (a goal or start tile stays); later tiles fill the rest
+		// of the window.
 		int startTileCount = startOver ? 0 : 2;
 		int numEmptyTilesPlaced = 0;
 		for (int i = 0; i < startTileCount; i++) {
@@ -203,8 +204,9 @@ public class BallDribble_FloorManager : MonoBehaviour {
 		}
 
 
-		string keyString = (forceFloorKey.Length > 0) ? forceFloorKey : boardManager.GetFloorKey (levelIndex, floorIndex);
-		// While retry empties remain, every key except goal and start becomes "empty".
+		string keyString = boardManager.GetFloorKey (levelIndex, floorIndex);
+		// A forced key, and "empty" while retry empties remain, replace every key except goal and start.
+		keyString = (forceFloorKey.Length > 0) && ((keyString != "goal") && (keyString != "start")) ? forceFloorKey : keyString;
 		keyString = (retryFloorCount > 0) && ((keyString != "goal") && (keyString != "start")) ? "empty" : keyString;
 		var floorPiece = GetFloorPiece(keyString);
 

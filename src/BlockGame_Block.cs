@@ -372,6 +372,7 @@ public class BlockGame_Block : MonoBehaviour
 	{
 	    if(!animator || !MonoBehaviourSingleton<BlockGame_BoardManager>.Instance.showVisual)
 	    {
+	        tempRemovalType = BlockGame_BoardManager.BlockRemovalType.None;
 	        playingRemoveAnimation = false;
 	        return;
 	    }

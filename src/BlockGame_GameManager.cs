@@ -759,10 +759,10 @@ public class BlockGame_GameManager : MonoBehaviourSingleton<BlockGame_GameManage
 	public void Load()
 	{
 		if (File.Exists (Application.persistentDataPath + "/BlockGameSave.dat")) {
-			FileStream file = File.Open(Application.persistentDataPath + "/BlockGameSave.dat", FileMode.Open);
-			// A file that fails to deserialize throws here and is not caught.
-			saveData = (BlockGame_SaveData)binaryFormatter.Deserialize (file);
-			file.Close ();
+			using (FileStream file = File.Open(Application.persistentDataPath + "/BlockGameSave.dat", FileMode.Open)) {
+				// A file that fails to deserialize throws here and is not caught; the file is closed.
+				saveData = (BlockGame_SaveData)binaryFormatter.Deserialize (file);
+			}
 		}
 
 		CalculateLastCompletedMapLevel();
