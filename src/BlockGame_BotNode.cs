@@ -128,8 +128,9 @@ public class BlockGame_BotNode {
 					nodes[i,j] = new BlockGame_BotNode();
 					nodes[i,j].Init(currentDepth + 1);
 				}
-				// Only the deepest level asks for visuals, so the shallower levels run without
-				// them.
+				// This is BotDoMove's leaf flag, not a visual one: at the deepest level a plain block
+				// scores its group without being played. The look-ahead runs with the board's
+				// showVisual off (BlockGame_Bot.DoAnotherMove).
 				bool showVisual = (currentDepth == maxDepth);
 				int numRemoved = MonoBehaviourSingleton<BlockGame_BoardManager>.Instance.BotDoMove(i, j, showVisual);
 				removed[i,j] = numRemoved;
