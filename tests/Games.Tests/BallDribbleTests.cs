@@ -15,15 +15,16 @@ public class BallDribbleTests : TestEnv
 	static GameObject Panel(string name) { return Resources.FindObjectsOfTypeAll<GameObject>().Single(g => g.name == name); }
 	static string Text(string name) { return Panel(name).GetComponent<UnityEngine.UI.Text>().text; }
 
-	/// <summary>Starts the app (from a saved level when one is given) and runs to the main menu.</summary>
-	void Open(int level = 0, string scene = "BallDribble")
+	/// <summary>Starts the app (from a saved level when one is given; setup changes the built scene's values first) and runs to the main menu.</summary>
+	void Open(int level = 0, string scene = "BallDribble", Action setup = null)
 	{
 		if (level > 0) File.WriteAllText(Path.Combine(saveDir, "BallDribble1.dat"), "{\"currentLevelIndex\":" + level + "}");
-		Program.Load(scene);
+		if (setup == null) Program.Load(scene);
+		else { Engine.LoadScene(() => { Host.Scenes.BallDribble.Build(); setup(); }); Engine.Frame(); }
 		Engine.Frames(70);
 	}
 
-	void Play(int level = 0) { Open(level); Commands.Run("click Start"); }
+	void Play(int level = 0, Action setup = null) { Open(level, "BallDribble", setup); Commands.Run("click Start"); }
 
 	static void Until(Func<bool> done, int max = 600) { for (int i = 0; i < max && !done(); i++) Engine.Frame(); Assert.True(done()); }
 
@@ -70,6 +71,19 @@ public class BallDribbleTests : TestEnv
 		Assert.Equal(1.5f, Car.position.x, 2);
 		Assert.Equal(car.z + 4.2f, Car.position.z, 1);
 		Assert.Equal(camera.z + 4.2f, Camera.position.z, 1);
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void WithPhysicsAtHalfTheFrameRateAPressOnAFrameWithoutAStepStillSteers()
+	{
+		Play();
+		Time.fixedDeltaTime = 2 * Engine.FrameTime;
+		Commands.Run("down 540 900");
+		Engine.Frame();
+		Commands.Run("move 1000 900");
+		Engine.Frames(60);
+		Assert.Equal(1.5f, Car.position.x, 2);
 		Assert.Empty(Faults());
 	}
 
@@ -240,6 +254,44 @@ public class BallDribbleTests : TestEnv
 		Assert.Empty(Faults());
 	}
 
+	static BallDribble_GameData Data { get { return UnityEngine.Object.FindObjectOfType<BallDribble_GameManager>().gameData; } }
+
+	static BroomSweeper_MosaicFloor[] Halves() { return UnityEngine.Object.FindObjectsOfType<BroomSweeper_MosaicFloor>().OrderBy(h => h.transform.position.z).ToArray(); }
+
+	[Theory]
+	[InlineData(2)]
+	[InlineData(6)]
+	public void AnOverloadedMosaicWidthCountsTheCellsItLays(int width)
+	{
+		Open(1, "BallDribble", () => Data.mosaicWidthOverload = width);
+		Assert.All(Halves(), h => Assert.Equal(2 * width, h.mosaicFloor.mosaicPixels.Count));
+		Assert.All(Halves(), h => Assert.Equal("0%", h.mosaicClearedTextMeshPro.text));
+		Assert.All(Halves(), h => Assert.Equal(0f, h.mosaicFloor.percentRemoved));
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void BombsLandOnTheCellsTheirPatternMarks()
+	{
+		Open(1, "BallDribble", () =>
+		{
+			// A bomb at the left of the back row of each 4 x 2 floor.
+			Texture2D pattern = new Texture2D(4, 2);
+			pattern.SetPixels(Enumerable.Range(0, 8).Select(k => k == 4 ? Color.black : Color.clear).ToArray());
+			Data.bombPatterns = new[] { Sprite.Create(pattern, new Rect(0, 0, 4, 2), Vector2.zero) };
+			Data.mosaicBombPrefab = Data.mosaicPixelPrefab;
+			BallDribble_MosaicPool pool = UnityEngine.Object.FindObjectOfType<BallDribble_MosaicPool>();
+			pool.bombContainer = pool.pixelContainer;
+		});
+		foreach (BroomSweeper_MosaicFloor half in Halves())
+		{
+			BallDribble_MosaicPixel bomb = half.mosaicFloor.mosaicPixels.Single(p => Board.GetMosaicPool().mosaicBombs.Contains(p));
+			Assert.Equal(-1.125f, bomb.transform.position.x, 3);
+			Assert.Equal(half.transform.position.z + 0.375f, bomb.transform.position.z, 3);
+		}
+		Assert.Empty(Faults());
+	}
+
 	[Fact]
 	public void BulletsFireFromBothGunsEveryFiringRateSeconds()
 	{
@@ -254,6 +306,16 @@ public class BallDribbleTests : TestEnv
 		}
 		Assert.Equal(4, shots.Count);
 		Assert.All(shots.Zip(shots.Skip(1), (a, b) => b - a), gap => Assert.InRange(gap, 15, 16));
+		Assert.Empty(Faults());
+	}
+
+	[Fact]
+	public void WithEveryBulletInFlightTheOtherGunHoldsItsFire()
+	{
+		Play(0, () => UnityEngine.Object.FindObjectOfType<BallDribble_MosaicPool>().poolSize = 1);
+		Engine.Frames(40);
+		Assert.Single(Board.GetMosaicPool().mosaicBullets, b => b.gameObject.activeSelf);
+		Assert.Equal(BallDribble_BoardManager.BoardState.Playing, Board.boardState);
 		Assert.Empty(Faults());
 	}
 
