@@ -760,8 +760,13 @@ public class BlockGame_GameManager : MonoBehaviourSingleton<BlockGame_GameManage
 	{
 		if (File.Exists (Application.persistentDataPath + "/BlockGameSave.dat")) {
 			using (FileStream file = File.Open(Application.persistentDataPath + "/BlockGameSave.dat", FileMode.Open)) {
-				// A file that fails to deserialize throws here and is not caught; the file is closed.
-				saveData = (BlockGame_SaveData)binaryFormatter.Deserialize (file);
+				// A file that fails to deserialize is closed and read as no save, so the fresh
+				// defaults stay and the next save replaces it.
+				try {
+					saveData = (BlockGame_SaveData)binaryFormatter.Deserialize (file);
+				}
+				catch (SerializationException) {
+				}
 			}
 		}
 

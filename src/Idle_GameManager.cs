@@ -213,7 +213,15 @@ public class Idle_GameManager : MonoBehaviourSingleton<Idle_GameManager>
         // Without a save file the current in-memory state is left untouched.
         if (File.Exists(Application.persistentDataPath + saveFileName))
         {
-            saveData = JsonUtility.FromJson<Idle_SaveData>(File.ReadAllText(Application.persistentDataPath + saveFileName));
+            try
+            {
+                saveData = JsonUtility.FromJson<Idle_SaveData>(File.ReadAllText(Application.persistentDataPath + saveFileName));
+            }
+            catch (ArgumentException)
+            {
+                // An unreadable save file leaves the current state untouched, as no save file does.
+                return;
+            }
 
             for (int i = 0; i < saveData.zoneEarnings.Length && i < zoneEarnings.Length; ++i)
             {

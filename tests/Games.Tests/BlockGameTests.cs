@@ -377,6 +377,13 @@ public class BlockGameTests : TestEnv
 		Assert.Equal("5", Game.starCount.bodyText.text);
 		Assert.IsType<Match2_SaveData>(ReadSave());
 		Assert.Equal(new[] { 2, 3 }, ReadSave().stars);
+
+		// A save cut short by an interrupted write starts as no save did, and is written whole again.
+		File.WriteAllBytes(SavePath, File.ReadAllBytes(SavePath).Take(100).ToArray());
+		Host.Program.Load("BlockGame");
+		Engine.Frame();
+		Assert.Equal(GameState.LevelStart, Game.GetGameState());
+		Assert.Equal(0, ReadSave().stars.Sum());
 		Assert.Empty(Faults());
 	}
 

@@ -198,6 +198,12 @@ public class IdleAquariumTests : TestEnv
 		Assert.Equal(design, Fish(gm, 0).sliderValuesString);
 		Assert.Equal("level 2\n$20.00/sec", Rows(gm)[0].earningsAndLevelLabel.text);
 		Assert.Contains("\"2,0,0\"", File.ReadAllText(file));
+
+		// A save cut short by an interrupted write starts as no save did.
+		File.WriteAllText(file, File.ReadAllText(file).Substring(0, 20));
+		gm = Start();
+		Run("click Zone1");
+		Assert.Equal(0, Fish(gm, 0).GetLevel());
 		Assert.Empty(Faults());
 	}
 
