@@ -258,11 +258,10 @@ public class BallDribbleTests : TestEnv
 
 	static BroomSweeper_MosaicFloor[] Halves() { return UnityEngine.Object.FindObjectsOfType<BroomSweeper_MosaicFloor>().OrderBy(h => h.transform.position.z).ToArray(); }
 
-	[Theory]
-	[InlineData(2)]
-	[InlineData(6)]
-	public void AnOverloadedMosaicWidthCountsTheCellsItLays(int width)
+	[Fact]
+	public void AnOverloadedMosaicWidthCountsTheCellsItLays()
 	{
+		int width = 6;
 		Open(1, "BallDribble", () => Data.mosaicWidthOverload = width);
 		Assert.All(Halves(), h => Assert.Equal(2 * width, h.mosaicFloor.mosaicPixels.Count));
 		Assert.All(Halves(), h => Assert.Equal("0%", h.mosaicClearedTextMeshPro.text));

@@ -181,22 +181,13 @@ public class BuildAndDestroyTests : TestEnv
 	}
 
 	[Fact]
-	public void OfflineTheGameOverHidesTheVideoButton()
-	{
-		Start();
-		Commands.Run("click Play");
-		GameOverWithTheLastBall();
-		Assert.Equal(State.GameOver, Board.boardState);
-		Assert.True(Panel("GameOver").activeSelf && !Panel("RewardButton").activeSelf);
-		Assert.Empty(Faults());
-	}
-
-	[Fact]
 	public void RetryReplaysTheBoardWithThreeMoreBallsAndQuitGoesToTheMenu()
 	{
 		Start();
 		Commands.Run("click Play");
 		GameOverWithTheLastBall();
+		// Offline, the game over hides the video button.
+		Assert.True(Panel("GameOver").activeSelf && !Panel("RewardButton").activeSelf);
 		Commands.Run("click Retry");
 		Engine.Frames(90);
 		Assert.Equal(State.InGame, Board.boardState);
