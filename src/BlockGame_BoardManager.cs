@@ -1184,9 +1184,7 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
 
     public BlockGame_Block CloneBlock()
     {
-        BlockGame_Block block =
-                (BlockGame_Block)Instantiate(sampleBlock);
-        return block;
+        return Instantiate(sampleBlock);
     }
 
     /// <summary>
@@ -1284,7 +1282,7 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
 
                 tempPosition.z = blockBackgroundZ;
 
-                BlockGame_Block backBlock = (BlockGame_Block)Instantiate(borderBlock);
+                BlockGame_Block backBlock = Instantiate(borderBlock);
                 backBlock.ScaleBlock(new Vector3(1f, 1f, 1f), 1f);
                 backBlock.transform.SetParent(blocksBackgroundContainer.transform);
 
@@ -1613,7 +1611,7 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
         float scrWidth = Camera.main.orthographicSize * 2f / (float)Screen.height * (float)Screen.width;
 
         Vector3 gridScale = gridObject.transform.localScale;
-        gridScale.x = gridScale.y = (float)(scrWidth / cvsWidth) * 0.9f;
+        gridScale.x = gridScale.y = (scrWidth / cvsWidth) * 0.9f;
         gridObject.transform.localScale = gridScale;
 
         tempScale = Vector3.zero;

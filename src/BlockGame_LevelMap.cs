@@ -36,7 +36,7 @@ public class BlockGame_LevelMap : MonoBehaviour {
   protected virtual void Awake() {
     levelButtons = new BlockGame_LevelButton[levelButtonsPlaceholders.Length];
     for (int i = 0; i < levelButtonsPlaceholders.Length; i++) {
-      BlockGame_LevelButton newLevelButton = Instantiate(mapButtonPrefab) as BlockGame_LevelButton;
+      BlockGame_LevelButton newLevelButton = Instantiate(mapButtonPrefab);
       newLevelButton.transform.SetParent(levelButtonContainer.transform);
       newLevelButton.transform.localPosition = levelButtonsPlaceholders[i].transform.localPosition;
       newLevelButton.transform.localScale = mapButtonPrefab.transform.localScale;
