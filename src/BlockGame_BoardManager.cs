@@ -766,7 +766,7 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
         // none remain and no remove animation is playing, the flow moves on to element spawning.
         if (boardState == BlockGame_BoardManager.BoardState.RemoveBlocks)
         {
-            bool blocksDoneRemoving = false;
+            bool blocksStillRemoving = false;
 
             // 1000 is a sentinel for "no marked block found". It only needs to exceed any real
             // wave number.
@@ -781,7 +781,7 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
                     {
                         if (currentBlock.IsMarkedForRemoval() > 0)
                         {
-                            blocksDoneRemoving = true;
+                            blocksStillRemoving = true;
 
                             if (currentBlock.IsMarkedForRemoval() < minCounter)
                             {
@@ -808,7 +808,7 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
                 removeCounter = minCounter;
             }
 
-            if (blocksDoneRemoving == false)
+            if (blocksStillRemoving == false)
             {
                 for (int indexJ = 0; indexJ < blocksWide; indexJ++)
                 {
@@ -816,13 +816,13 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
                     {
                         if (blocks[indexJ, indexI].PlayingRemoveAnimation())
                         {
-                            blocksDoneRemoving = true;
+                            blocksStillRemoving = true;
                         }
                     }
                 }
             }
 
-            if (blocksDoneRemoving == false)
+            if (blocksStillRemoving == false)
             {
                 CheckForWhichElementsToSpawn();
             }
@@ -1380,18 +1380,18 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
 
         BlockGame_Block border = blocksBackround[indexI + 1, indexJ + 1];
 
-        float[] blocks = { -1f, -1f, -1f, -1f, -1f, -1f, -1f, -1f, -1f };
+        float[] borderIndices = { -1f, -1f, -1f, -1f, -1f, -1f, -1f, -1f, -1f };
 
         for (int i = 0; i < 9; i++)
         {
-            blocks[i] = -1f;
+            borderIndices[i] = -1f;
         }
 
         if (IsValidBlock(indexI, indexJ))
         {
             for (int i = 0; i < 9; i++)
             {
-                blocks[i] = 16f;
+                borderIndices[i] = 16f;
             }
         }
         else
@@ -1498,7 +1498,7 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
                             // (2 - j) flips the row, so slots found at j = 0 land in the last row
                             // of the nine-slot array. Example: j = 0, i = 2 writes index 8, and j
                             // = 2, i = 0 writes index 0.
-                            blocks[(2 - j) * 3 + i] = definedTextureIndex;
+                            borderIndices[(2 - j) * 3 + i] = definedTextureIndex;
                             blockIndex += 1;
                         }
                     }
@@ -1511,7 +1511,7 @@ public class BlockGame_BoardManager : MonoBehaviourSingleton<BlockGame_BoardMana
         SpriteRenderer spriteRenderer = border.GetSpriteRenderer();
         // Every cell has overwritten all nine values at this point (-1, 16, or a looked-up index),
         // so the shader never reads stale data from a reused array.
-        spriteRenderer.material.SetFloatArray("_borderIndices", blocks);
+        spriteRenderer.material.SetFloatArray("_borderIndices", borderIndices);
 
 
         BlockGame_GameData gameData = MonoBehaviourSingleton<BlockGame_GameManager>.Instance.gameData;

@@ -131,8 +131,8 @@ public class BlockGame_BotNode {
 				// This is BotDoMove's leaf flag, not a visual one: at the deepest level a plain block
 				// scores its group without being played. The look-ahead runs with the board's
 				// showVisual off (BlockGame_Bot.DoAnotherMove).
-				bool showVisual = (currentDepth == maxDepth);
-				int numRemoved = MonoBehaviourSingleton<BlockGame_BoardManager>.Instance.BotDoMove(i, j, showVisual);
+				bool leaf = (currentDepth == maxDepth);
+				int numRemoved = MonoBehaviourSingleton<BlockGame_BoardManager>.Instance.BotDoMove(i, j, leaf);
 				removed[i,j] = numRemoved;
 				if(numRemoved > 0)
 				{
