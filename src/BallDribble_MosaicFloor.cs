@@ -147,20 +147,20 @@ public class BallDribble_MosaicFloor : MonoBehaviour
 		{
 			// The total is the grid laid by InitMosaic, overload sizes included.
 			float total = width * height;
-			float ended = 0f;
+			float remaining = 0f;
 			for (int i = 0; i < mosaicPixels.Count; i++)
 			{
 				if (mosaicPixels [i].isActiveAndEnabled && mosaicPixels[i].floorID == mosaicID)
-					ended++;
+					remaining++;
 			}
 
-			float remaining = total - ended;
-			int percent = (int)(remaining * 100f / total);
+			float removed = total - remaining;
+			int percent = (int)(removed * 100f / total);
 
 			// set perecent
-			if (remaining / total > percentRemoved)
+			if (removed / total > percentRemoved)
 			{
-				percentRemoved = remaining / total;
+				percentRemoved = removed / total;
 			}
 			if (mosaicClearedTextMeshPro != null)
 			{

@@ -89,9 +89,9 @@ public class BallDribble_Player : MonoBehaviour {
                 return;
             }					
 
-			var addVelocity = carRB.position;
-			addVelocity.z += boardManager.GetForwardVelocity();
-			carRB.MovePosition(addVelocity);
+			var newPosition = carRB.position;
+			newPosition.z += boardManager.GetForwardVelocity();
+			carRB.MovePosition(newPosition);
 			// The drag anchors move forward with the car, so a held finger keeps the same offset.
 			mouseDownCarPosition.z += boardManager.GetForwardVelocity();
 			mouseDownFloorPosition.z += boardManager.GetForwardVelocity();
@@ -176,10 +176,10 @@ public class BallDribble_Player : MonoBehaviour {
 	/// seen.
 	/// </summary>
 	public void MoveBack(float movementResetLimit) {
-		var addVelocity = carRB.position;
-		addVelocity.z -= movementResetLimit;
+		var newPosition = carRB.position;
+		newPosition.z -= movementResetLimit;
 
-		carRB.position = addVelocity;
+		carRB.position = newPosition;
 
 		this.mouseDownCarPosition.z -= movementResetLimit;
 		this.mouseDownFloorPosition.z -= movementResetLimit;
@@ -187,8 +187,8 @@ public class BallDribble_Player : MonoBehaviour {
 		// Move trail position back too
 		if (!!this.trailRenderer) {
 			// Only the first 100 trail points are read and moved back.
-			var buffer = this.trailRenderer.GetPositions(this.trailPositions);
-			for (int index = 0; index < buffer; index++) {
+			var numPositions = this.trailRenderer.GetPositions(this.trailPositions);
+			for (int index = 0; index < numPositions; index++) {
 				this.trailPositions[index].z -= movementResetLimit;	
 			}
 
@@ -199,11 +199,11 @@ public class BallDribble_Player : MonoBehaviour {
 
 	public bool GetFloorPosition(Vector3 mousePosition, out Vector3 floorPosition) {
 		RaycastHit hit;
-        Ray rRTouchPosition = this.mainCamera.ScreenPointToRay(mousePosition);		
+        Ray touchRay = this.mainCamera.ScreenPointToRay(mousePosition);		
 		// A touch counts only when the blocking collider is missed and the floor collider tagged
 		// Floor is hit within 100 units.
-		if (!this.blockTouchCollider.Raycast(rRTouchPosition, out hit, 100) &&
-			this.floorMovementCollider.Raycast(rRTouchPosition, out hit, 100) && 
+		if (!this.blockTouchCollider.Raycast(touchRay, out hit, 100) &&
+			this.floorMovementCollider.Raycast(touchRay, out hit, 100) && 
 			hit.collider.tag == "Floor") {							
 
             floorPosition = hit.point;
