@@ -272,9 +272,7 @@ public class BallDribble_FloorManager : MonoBehaviour {
 		float calculatedProgress = floorProgress + floorFractionProgress;
 
 
-		var progress = Mathf.Clamp (calculatedProgress, 0, 1.0f);
-
-		return progress;
+		return Mathf.Clamp (calculatedProgress, 0, 1.0f);
 	}
 
 	/// <summary>

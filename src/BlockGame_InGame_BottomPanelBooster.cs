@@ -51,8 +51,7 @@ public class BlockGame_InGame_BottomPanelBooster : BlockGame_FrameAnimation {
   }
   public override Sprite GetSprite(int spriteIndex) {
     BlockGame_GameData gd = MonoBehaviourSingleton<BlockGame_GameManager>.Instance.gameData;
-    int whichAnimation = boosterIndex;
-    int whichSprite = gd.powerupData[whichAnimation].spriteIndices[spriteIndex];
+    int whichSprite = gd.powerupData[boosterIndex].spriteIndices[spriteIndex];
     return gd.gameElements.sprites[whichSprite];
   }
 
