@@ -333,7 +333,7 @@ public class BlockGame_GameManager : MonoBehaviourSingleton<BlockGame_GameManage
 					// Canvas 3 is skipped by HideAllPopups and explicitly kept on here along with
 					// the start popup.
 					HideAllPopups(3);
-					gameCanvases[3].SetActive(true);
+					gameCanvases[(int)GameState.InGame].SetActive(true);
 					MonoBehaviourSingleton<BlockGame_BoardManager>.Instance.HideGameBoard ();
 					gameCanvases [(int)gameState].SetActive (true);
 						popups[((int)gameState)].PlayEnterAnimation();
@@ -380,7 +380,7 @@ public class BlockGame_GameManager : MonoBehaviourSingleton<BlockGame_GameManage
 	{
 		for(int i = startIndex; i < gameCanvases.Length; i++)
 		{
-			if (i != 3)
+			if (i != (int)GameState.InGame)
 			{
 				if ((popups [i] != null && popups [i].IsPlayingAnimation () == false) || popups [i] == null)
 				{
@@ -650,16 +650,16 @@ public class BlockGame_GameManager : MonoBehaviourSingleton<BlockGame_GameManage
 	{
 		// Index 8 is the NoMovesPossile canvas; hiding relies on the exit animation rather than
 		// deactivating it here.
-		if(gameCanvases[8].activeSelf != value)
+		if(gameCanvases[(int)GameState.NoMovesPossile].activeSelf != value)
 		{
 			if (value)
 			{
-				gameCanvases[8].SetActive(value);
-				popups[8].PlayEnterAnimation();
+				gameCanvases[(int)GameState.NoMovesPossile].SetActive(value);
+				popups[(int)GameState.NoMovesPossile].PlayEnterAnimation();
 			}
 			else
 			{
-				popups[8].PlayExitAnimation();
+				popups[(int)GameState.NoMovesPossile].PlayExitAnimation();
 			}
 		}
 	}
