@@ -562,7 +562,7 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 			if (gameData.backgroundSprites != null && gameData.backgroundSprites.Length > 0)
 			{
 				int spriteIndex = (currentLevelIndex % gameData.backgroundSprites.Length);
-				spriteIndex = (int)Mathf.Clamp(spriteIndex, 0, gameData.backgroundSprites.Length-1);
+				spriteIndex = Mathf.Clamp(spriteIndex, 0, gameData.backgroundSprites.Length-1);
 				Material gradientMaterial = gradientBackground.GetComponent<SpriteRenderer>().material;	
 				// The sprite goes through a property block so the shared material keeps its
 				// texture.
@@ -731,7 +731,7 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 		// boardCompletionPercent; for example 200 total, 60 left and 0.7 gives (140/200)/0.7 =
 		// 1.0, which ends the board. totalLevelCubes of zero makes this NaN, and NaN < 1 is false,
 		// so such a board ends at once.
-		float percentComplete = (float)(totalLevelCubes - currentLevelCubes) / totalLevelCubes;
+		float percentComplete = (totalLevelCubes - currentLevelCubes) / totalLevelCubes;
 		percentComplete /= gameData.boardCompletionPercent;
 
 		inGameUI.UpdateBoardProgressUI(progress: percentComplete);
