@@ -118,8 +118,8 @@ public class Fishing_BackgroundManager : MonoBehaviour
 	{
 		// Depth maps onto the colour list; e.g. depth 250 of 1000 with 4 colours gives 1.0, so
 		// begin and end are both 1.
-		int beginIndex = (int)Mathf.Floor((float)boardManager.currentDepth / (float)boardManager.gameMaxDepth * (float)boardManager.gameData.waterColors.Length);
-		int endIndex = (int)Mathf.Ceil((float)boardManager.currentDepth / (float)boardManager.gameMaxDepth * (float)boardManager.gameData.waterColors.Length);
+		int beginIndex = (int)Mathf.Floor(boardManager.currentDepth / boardManager.gameMaxDepth * (float)boardManager.gameData.waterColors.Length);
+		int endIndex = (int)Mathf.Ceil(boardManager.currentDepth / boardManager.gameMaxDepth * (float)boardManager.gameData.waterColors.Length);
 
 		beginIndex = Mathf.Clamp(beginIndex, 0, boardManager.gameData.waterColors.Length - 1);
 		endIndex = Mathf.Clamp(endIndex, 0, boardManager.gameData.waterColors.Length - 1);
@@ -127,7 +127,7 @@ public class Fishing_BackgroundManager : MonoBehaviour
 		float indexOffset = boardManager.gameMaxDepth / (float)boardManager.gameData.waterColors.Length;
 		// Fraction is the position between the two colours; once begin is clamped to the last
 		// index past max depth it can exceed 1.
-		float fraction = ((float)boardManager.currentDepth - ((float)beginIndex * indexOffset)) / indexOffset;
+		float fraction = (boardManager.currentDepth - ((float)beginIndex * indexOffset)) / indexOffset;
 		
 		currentWaterColor.r = ((boardManager.gameData.waterColors[endIndex].r - boardManager.gameData.waterColors[beginIndex].r) * fraction) + boardManager.gameData.waterColors[beginIndex].r;
 		currentWaterColor.g = ((boardManager.gameData.waterColors[endIndex].g - boardManager.gameData.waterColors[beginIndex].g) * fraction) + boardManager.gameData.waterColors[beginIndex].g;

@@ -33,7 +33,7 @@ public class Fishing_FishGallery : MonoBehaviour {
     rt.offsetMax = newSize;
 
     for (int i = 0; i < numFish; ++i) {
-      Fishing_FishGalleryIcon newIconPrefab = GameObject.Instantiate(boardManager.gameData.fishGalleryIconPrefab) as Fishing_FishGalleryIcon;
+      Fishing_FishGalleryIcon newIconPrefab = GameObject.Instantiate(boardManager.gameData.fishGalleryIconPrefab);
       newIconPrefab.SetBoardManager(boardManager);
       newIconPrefab.transform.SetParent(iconsParent.transform);
       newIconPrefab.transform.localPosition = newIconPosition;
