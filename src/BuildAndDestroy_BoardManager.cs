@@ -540,20 +540,20 @@ public class BuildAndDestroy_BoardManager : MonoBehaviour
 				// guards against the -1 index used for custom levels.
 				int indexMain = (currentLevelIndex % gameData.backgroundColors.Length);
 				indexMain = Mathf.Max(indexMain, 0);		// just to be safe
-				int indexTop = indexMain;
+				int indexBottom = indexMain;
 				
 				if (gameData.backgroundColors.Length > 1)
 				{
 					// Rerolls until the two colours differ; this only ends because more than one
 					// colour is known to exist.
-					while (indexTop == indexMain)
+					while (indexBottom == indexMain)
 					{
-						indexTop = backgroundGradientRandom.RandomInt(gameData.backgroundColors.Length);					
+						indexBottom = backgroundGradientRandom.RandomInt(gameData.backgroundColors.Length);					
 					}
 				}
 				
 				Color colorTop = gameData.backgroundColors[indexMain];
-				Color colorBottom = gameData.backgroundColors[indexTop];
+				Color colorBottom = gameData.backgroundColors[indexBottom];
 				Material gradientMaterial = gradientBackground.GetComponent<SpriteRenderer>().material;
 				gradientMaterial.SetColor("_ColorTop", colorTop);
 				gradientMaterial.SetColor("_ColorBottom", colorBottom);
