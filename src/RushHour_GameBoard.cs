@@ -81,13 +81,13 @@ public class RushHour_GameBoard
         inGamePieces[0].y               = gameData.specialRow;
         inGamePieces[0].z               = 0;
 
-        int numCars                     = (int)levelRandomGenerator.RandomInt(gameData.gamePieces.Length - minimumCars) + minimumCars;
+        int numCars                     = levelRandomGenerator.RandomInt(gameData.gamePieces.Length - minimumCars) + minimumCars;
         Queue<int> carIndexes           = new Queue<int>();
         // Draws distinct indices from 1 to Length-1, skipping piece 0. numCars must not exceed
         // Length-1, or this loop never ends.
         while(carIndexes.Count < numCars)
         {
-            int randomCarIndex          = (int)levelRandomGenerator.RandomInt(gameData.gamePieces.Length-1) + 1;
+            int randomCarIndex          = levelRandomGenerator.RandomInt(gameData.gamePieces.Length-1) + 1;
             if( !carIndexes.Contains(randomCarIndex))
             {
                 carIndexes.Enqueue(randomCarIndex);
@@ -96,7 +96,7 @@ public class RushHour_GameBoard
 
         while(carIndexes.Count > 0)
         {
-            int randomCarIndex          = (int)carIndexes.Dequeue();
+            int randomCarIndex          = carIndexes.Dequeue();
             PlacePieceOnBoardRandomly(randomCarIndex);
         }
 
@@ -125,8 +125,8 @@ public class RushHour_GameBoard
                 return;
             }
 
-            float   positionX           = (int)levelRandomGenerator.RandomInt(gridWidth);
-            float   positionY           = (int)levelRandomGenerator.RandomInt(gridHeight);
+            float   positionX           = levelRandomGenerator.RandomInt(gridWidth);
+            float   positionY           = levelRandomGenerator.RandomInt(gridHeight);
 
             attemptedPosition.x         = positionX;
             attemptedPosition.y         = positionY;
@@ -183,13 +183,13 @@ public class RushHour_GameBoard
         {
             for(int y = 0; y < gameData.gamePieces[pieceIndex].y; y++)
             {
-                int     gridX           = (int)x + (int)position.x;
-                int     gridY           = (int)y + (int)position.y;
+                int     gridX           = x + (int)position.x;
+                int     gridY           = y + (int)position.y;
 
                 if((int)position.z == 1)
                 {
-                    gridX               = (int)y + (int)position.x;
-                    gridY               = (int)x + (int)position.y;
+                    gridX               = y + (int)position.x;
+                    gridY               = x + (int)position.y;
                 }
 
                 if(gridX < 0 || gridX > gridWidth-1 || gridY < 0 || gridY > gridHeight-1)

@@ -73,7 +73,7 @@ public class TankFinity_GameManager : MonoBehaviour
         // Maps local x to a texture column. For example, with a half size of 10, x = -5 gives 0
         // and x = 0 gives 2048. Objects must stay strictly inside ±half/2 to keep the column
         // within 0..4095.
-        float length = (((float)(localPositionX + (terrainHalfSize /2))) / ((float)terrainHalfSize)) *4096;
+        float length = ((localPositionX + (terrainHalfSize /2)) / terrainHalfSize) *4096;
         return (int) length;
     }
 
