@@ -114,7 +114,7 @@ public class TankFinity_Terrain : MonoBehaviour
             ((leftSideSlopeDirection > 0) ? 1f : -1f);
         // The tank floor height is the incoming edge height moved by Random() * 0.05 in the
         // incoming slope's direction, then clamped to 0.1..0.4.
-        leftHeight = Mathf.Clamp(leftHeight, 0.1f, maxTerrainHeight);
+        leftHeight = Mathf.Clamp(leftHeight, minTerrainHeight, maxTerrainHeight);
 
         float rightHeight = minTerrainHeight + terrainRandom.Random() * (maxTerrainHeight - minTerrainHeight);
         int numFloors = (int)Mathf.Floor((float)textureWidth / (float)numTerrainDivisions);
