@@ -34,8 +34,8 @@ public class BouncyBall_Powerup : MonoBehaviour
         RectTransform rectTransform = transform.parent.GetComponent<RectTransform>();
         // Shifts the start height by the board's offset from gameBoardStartingY so the spawn point
         // follows the current layout.
-        float percentOfBoardStarting = (boardManager.GetGameBoardStartingY() - rectTransform.offsetMin.y);
-        powerupStartY += percentOfBoardStarting;
+        float startingPositionY = (boardManager.GetGameBoardStartingY() - rectTransform.offsetMin.y);
+        powerupStartY += startingPositionY;
 
 
         tempPosition.x = Random.Range(-powerupStartX, powerupStartX);

@@ -112,10 +112,10 @@ public class SpaceLander_Lander : MonoBehaviour
     {
         // The camera follows x and y but keeps its own z, so its distance to the scene does not
         // change.
-        Vector3 goldCubePos = transform.position;
+        Vector3 landerPos = transform.position;
         Vector3 cameraPos = playerCamera.transform.position;
-        cameraPos.x = goldCubePos.x;
-        cameraPos.y = goldCubePos.y;
+        cameraPos.x = landerPos.x;
+        cameraPos.y = landerPos.y;
         playerCamera.transform.position = cameraPos;
 
         debugGravity = Physics2D.gravity * rb.gravityScale;

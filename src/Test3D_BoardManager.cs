@@ -62,11 +62,11 @@ public class Test3D_BoardManager : MonoBehaviour
         velocity.y = 0;
         velocity = velocity * forceMultiplier;
         float distance = velocity.magnitude;
-        Vector3 lerp = velocity - ballRB.velocity;
+        Vector3 velocityChange = velocity - ballRB.velocity;
         // The difference goes straight into the velocity, ignoring mass, so frames that run
         // between two physics steps do not queue it again. Because the desired y is 0, it also
         // cancels any vertical velocity.
-        ballRB.velocity += lerp;
+        ballRB.velocity += velocityChange;
     }
 
     // Just checking if there is a collider under the mouse to make sure the mouse is actually over the floor and not just somewhere random.
