@@ -42,13 +42,13 @@ public class CommonBackground_Boxes : MonoBehaviour
 			for (int j = 0; j < height; j++)
 			{
 				// Create new duplicate of the assigned background box
-				GameObject tmp = Instantiate(backgroundBox);
+				GameObject box = Instantiate(backgroundBox);
 				// Parent back ground provided
-				tmp.transform.SetParent(boxParent.transform);
+				box.transform.SetParent(boxParent.transform);
 				// Put the background in the application
-				tmp.transform.localPosition = new Vector3(startingPosition.x + positionDiff.x * i, startingPosition.y, startingPosition.z + positionDiff.z * j);
+				box.transform.localPosition = new Vector3(startingPosition.x + positionDiff.x * i, startingPosition.y, startingPosition.z + positionDiff.z * j);
 				// Randominze color, wave and speed
-				MeshRenderer mesh = tmp.GetComponent<MeshRenderer>();
+				MeshRenderer mesh = box.GetComponent<MeshRenderer>();
 				// The existing values are read first, so properties not set here are kept.
 				mesh.GetPropertyBlock(propBlock);
 				float blend = UnityEngine.Random.Range(0f, 1f);
