@@ -146,8 +146,7 @@ public class TankFinity_GameManager : MonoBehaviour
             // direction (0,-1) gives 90, which becomes -90.
             turretAngle = Mathf.Acos(Vector3.Dot(tempVector, direction.normalized)) * Mathf.Rad2Deg;
             if (direction.y < 0.0f) turretAngle = -turretAngle;
-            Quaternion tempQuat = Quaternion.Euler(0, 0, turretAngle);
-            turret.transform.localRotation = tempQuat;
+            turret.transform.localRotation = Quaternion.Euler(0, 0, turretAngle);
         }
     }
 
