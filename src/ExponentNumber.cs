@@ -104,14 +104,14 @@ public class ExponentNumber
         OperationWithExponent(addNumber, addExponent, Operation.Add);
     }
 
-    public void Subtract(float addNumber)
+    public void Subtract(float subtractNumber)
     {
-        OperationWithoutExponent(addNumber, Operation.Subtract);
+        OperationWithoutExponent(subtractNumber, Operation.Subtract);
     }
 
-    public void SubtractWithExponent(float addNumber, int addExponent)
+    public void SubtractWithExponent(float subtractNumber, int subtractExponent)
     {
-        OperationWithExponent(addNumber, addExponent, Operation.Subtract);
+        OperationWithExponent(subtractNumber, subtractExponent, Operation.Subtract);
     }
 
     public void Multiply(float value)
