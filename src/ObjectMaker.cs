@@ -153,11 +153,11 @@ public class ObjectMaker : MonoBehaviour
         float buttonSize = 0.25f;
         // Buttons share the strip horizontally but are capped at a quarter of it. For example, 8
         // parts get 0.125 each, while 2 parts get 0.25 each rather than 0.5.
-        float buttonHeigh = 1.0f / objectPart.Length;
+        float buttonWidth = 1.0f / objectPart.Length;
 
-        if(buttonHeigh > buttonSize)
+        if(buttonWidth > buttonSize)
         {
-            buttonHeigh = buttonSize;
+            buttonWidth = buttonSize;
         }
 
         for(int i = 0; i < objectPart.Length; i++)
@@ -178,8 +178,8 @@ public class ObjectMaker : MonoBehaviour
             RectTransform rt = part.partButton.GetComponent<RectTransform>();
             GameObject newButton = Instantiate(part.partButton, rt.position, Quaternion.identity);
             newButton.transform.SetParent(buttonArea.transform);
-            Vector2 anchorMin = new Vector2(buttonHeigh * i, rt.anchorMin.y);
-            Vector2 anchorMax = new Vector2(buttonHeigh * (i + 1), rt.anchorMax.y);
+            Vector2 anchorMin = new Vector2(buttonWidth * i, rt.anchorMin.y);
+            Vector2 anchorMax = new Vector2(buttonWidth * (i + 1), rt.anchorMax.y);
             newButton.GetComponent<RectTransform>().anchorMin = anchorMin;
             newButton.GetComponent<RectTransform>().anchorMax = anchorMax;
             newButton.GetComponent<RectTransform>().localScale = new Vector3(0.9f, 0.9f, 1.0f);
