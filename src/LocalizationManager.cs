@@ -120,27 +120,27 @@ public class LocalizationManager : Singleton<LocalizationManager>
     /// Returns null when the key is absent. The chosen type's sprite array must hold an entry at
     /// index which.
     /// </summary>
-    public Sprite GetButtonSpriteFromDataObject(string key, LocalizationData buttonData, int which)
+    public Sprite GetButtonSpriteFromDataObject(string key, LocalizationData dataObject, int which)
     {
         Sprite sprite = null;
 
-        for (int index = 0; index < buttonData.buttonData.Length; index++)
+        for (int index = 0; index < dataObject.buttonData.Length; index++)
         {
-            if (buttonData.buttonData[index].key == key)
+            if (dataObject.buttonData[index].key == key)
             {
-                switch (buttonData.buttonData[index].buttonType)
+                switch (dataObject.buttonData[index].buttonType)
                 {
                     case LocalizationButtonData.ButtonType.Special:
-                        sprite = buttonData.specialButton[which];
+                        sprite = dataObject.specialButton[which];
                         break;
                     case LocalizationButtonData.ButtonType.Square:
-                        sprite = buttonData.squareButton[which];
+                        sprite = dataObject.squareButton[which];
                         break;
                     case LocalizationButtonData.ButtonType.Round:
-                        sprite = buttonData.roundButton[which];
+                        sprite = dataObject.roundButton[which];
                         break;
                     case LocalizationButtonData.ButtonType.Empty:
-                        sprite = buttonData.emptyButton[which];
+                        sprite = dataObject.emptyButton[which];
                         break;
                     default:
                         break;
