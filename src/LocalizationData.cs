@@ -1,69 +1,22 @@
 using UnityEngine;
-using UnityEngine.UI;
 
 /// <summary>
-/// The default magenta color makes entries that were never set up easy to spot.
+/// Localization data.
 /// </summary>
-[System.Serializable]
-public class LocalizationTextData
+[CreateAssetMenu(fileName = "Data", menuName = "Common/Localization Data", order = 1)]
+public class LocalizationData : ScriptableObject
 {
-    public enum FontType
-    {
-        FontNormal,
-        FontAwesome
-    }
-
-    public string key;
-    public string value;
     /// <summary>
-    /// Applied to the text as is, so an entry needs its color set or the text shows magenta.
+    /// The asset bundles the fonts, text entries and button and image sprite sets that localized UI
+    /// draws from.
     /// </summary>
-    public Color color = new Color(1f, 0f, 1f, 1f);
-    public FontType fontType;
-    public int fontSize;
-    public Vector3 offset;
-
-    public LocalizationTextData(string newKey, string newValue)
-    {
-        key = newKey;
-        value = newValue;
-    }
-}
-
-[System.Serializable]
-public class LocalizationButtonData
-{
-    public enum ButtonType
-    {
-        Special,
-        Square,
-        Round,
-        Empty
-    }
-
-    public string key;
-    public ButtonType buttonType;
-    public ColorBlock colorBlock;
-
-    /// <summary>
-    /// Key is what LocalizationManager searches for, and the first match wins.
-    /// </summary>
-    public LocalizationButtonData(string newKey)
-    {
-        key = newKey;
-    }
-}
-
-[System.Serializable]
-public class LocalizationImageData
-{
-    public string key;
-    public Sprite image;
-    public Color color = new Color(1f, 1f, 1f, 1f);
-    public Vector3 offset;
-
-    public LocalizationImageData(string newKey)
-    {
-        key = newKey;
-    }
+    public Font commonFont;
+    public Font fontAwesome;
+    public LocalizationTextData[] textData;
+    public Sprite[] specialButton;
+    public Sprite[] squareButton;
+    public Sprite[] roundButton;
+    public Sprite[] emptyButton;
+    public LocalizationButtonData[] buttonData;
+    public LocalizationImageData[] imageData;
 }
