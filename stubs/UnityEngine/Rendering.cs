@@ -100,7 +100,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				Vector3 c = sprite != null ? (Vector3)sprite.bounds.center : Vector3.zero;
+				Vector3 c = sprite != null ? sprite.bounds.center : Vector3.zero;
 				Bounds b = new Bounds(transform.TransformPoint(c), Vector3.zero);
 				foreach (Vector2 corner in new[] { new Vector2(-1, -1), new Vector2(-1, 1), new Vector2(1, -1), new Vector2(1, 1) })
 					b.Encapsulate(transform.TransformPoint(c + (Vector3)Vector2.Scale(corner, size) * 0.5f));
