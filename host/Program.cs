@@ -65,7 +65,7 @@ namespace Host
 		}
 	}
 
-	/// <summary>The typed commands of DESIGN.md, one a line; each input command runs one frame.</summary>
+	/// <summary>The typed commands of README.md, one a line; each input command runs one frame.</summary>
 	public static class Commands
 	{
 		public static bool Run(string line)
